@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace RenleTra
+{
+	/// <summary>
+	/// Inserts a parent at position minus offset, so the object now rotates and scales around that
+	/// point.
+	/// </summary>
+	public class ChangePivot : MonoBehaviour {
+		public Vector3 offset;
+
+		void Awake () {
+			GameObject gumo = new GameObject(gameObject.name);
+			gumo.transform.position = transform.position - offset;
+			gumo.transform.parent = transform.parent;
+			transform.parent =  gumo.transform;
+			// Setting local offset keeps the object's world position unchanged.
+			transform.localPosition = offset;
+		}
+	}
+}
