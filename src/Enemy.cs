@@ -87,9 +87,9 @@ public class Enemy : BaseEnemy {
         if (weapon == null)
             weapon = GetComponent<Weapon>();
         initWeapon(weaponType);
-        // The hardcore range applies unless the session difficulty is EASY.
+        // The hardcore range applies unless the session difficulty is NORMAL.
         _a_range = hardcoreAttackRange;
-        if (GamerController.Session.Difficulty == GameSettings.Difficulty.EASY)
+        if (GamerController.Session.Difficulty == GameSettings.EGameDifficulty.NORMAL)
             _a_range = attackRange;
         _wasStart = true;
     }

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum BankEnterType
-{
-	BOTTOM_ENTER,
-	TOP_ENTER,
-	LEFT_ENTER,
-	RIGHT_ENTER
-}
-
 public class EnterRoomTrigger : MonoBehaviour 
 {
 	GlobalMapBank _bank;

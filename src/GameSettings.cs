@@ -146,7 +146,7 @@ public class GameSettings : Singleton<GameSettings>
 		
 		public enum GodModeType
 		{
-			ALL, HERO, CAR
+			ALL, HERO, CAR, POLICE_NEVER_SEES_YOU
 		};
 		
 		public enum EasyEnemyType

@@ -299,7 +299,7 @@ public class HUD : MonoBehaviour
     }
     public void ShowMsg(bool show)
     {
-        msgPanel.gameObject.ShowObject(show);
+        CommonFuncs.ShowObject(msgPanel.gameObject, show);
     }
 
     public IEnumerator PopupMsg(string msg, float delay)
@@ -324,7 +324,7 @@ public class HUD : MonoBehaviour
 
     public void ShowHBBar(bool show)
     {
-        healthBarSlider.gameObject.ShowObject(show);
+        CommonFuncs.ShowObject(healthBarSlider.gameObject, show);
     }
 
     public void ShowExchangePanel(bool show)
@@ -356,7 +356,7 @@ public class HUD : MonoBehaviour
 
     public void SetHPBarValues(Vector3 heroPos, float heroHealth, float heroMaxHealth)
     {
-        CommonFuncs.SetActorHPBarValues(healthBarSlider, heroPos, heroHealth, heroMaxHealth, cameraOffset:1);
+        CommonFuncs.SetActorHPBarValues(healthBarSlider, heroPos, heroHealth, heroMaxHealth, height:1);
     }
 
     public void SetHUDPanelValues(string s1, string s2, int heroExpToLevel, int maxLevelValue, int anarchyLevelValue, int maxAnarchyLevel)

@@ -12,12 +12,12 @@ namespace RenleTra
 		private BaseEnemy _enemy;
 
 		/// <summary>
-		/// Any difficulty other than casual uses hardcoreWeaponClass, and falls back to the normal
+		/// Any difficulty other than normal uses hardcoreWeaponClass, and falls back to the normal
 		/// class when none is assigned.
 		/// </summary>
 		public override void ChangeCurrentWeaponClass ()
 		{
-			if(GamerController.Session.Difficulty == GameSettings.EGameDifficulty.CASUAL)
+			if(GamerController.Session.Difficulty == GameSettings.EGameDifficulty.NORMAL)
 			{
 				base.ChangeCurrentWeaponClass ();	
 			}

@@ -47,7 +47,7 @@ public class Motor : MonoBehaviour {
         if (musicSource != null && musicSound != null)
         {
             // Music fades out over one second instead of stopping at once.
-            StartCoroutine(musicSource.FadeOut(1f));
+            StartCoroutine(musicSource.FadeOut(1f, null));
         }
     }
 	

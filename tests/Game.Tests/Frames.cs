@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Each test starts from an empty scene and runs the engine's frame loop as the host does.
+    public abstract class Frames : IDisposable
+    {
+        public const float Step = 0.02f;
+
+        protected Frames()
+        {
+            Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.GetTempFileName());
+            EngineLoop.Reset();
+        }
+
+        public void Dispose() { EngineLoop.Reset(); }
+
+        protected static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds - 1e-4f; t += Step) EngineLoop.Step(Step);
+        }
+    }
+}

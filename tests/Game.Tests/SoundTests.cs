@@ -1,0 +1,49 @@
+using RenleTra;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SoundTests : Frames
+    {
+        [Fact]
+        public void MotorMusicPlaysAndFadesOutOverOneSecond()
+        {
+            var go = new GameObject("Motor");
+            var motor = go.AddComponent<Motor>();
+            motor.musicSource = go.AddComponent<AudioSource>();
+            motor.musicSound = Resources.Load<AudioClip>("Sounds/Music#30");
+            Run(Step);
+            motor.PlayMusic();
+            Assert.True(motor.musicSource.isPlaying);
+            motor.StopMusic();
+            Run(0.5f);
+            Assert.InRange(motor.musicSource.volume, 0.4f, 0.6f);
+            Run(0.6f);
+            Assert.Equal(0f, motor.musicSource.volume);
+        }
+
+        [Fact]
+        public void SoundMuteButtonMutesTheListenerAndSwapsEverySprite()
+        {
+            var buttons = new[] { new GameObject("Mute1"), new GameObject("Mute2") };
+            foreach (var b in buttons)
+            {
+                b.AddComponent<Image>();
+                var mute = b.AddComponent<SoundMute>();
+                mute.originalSprite = Resources.Load<Sprite>("Sprites/SoundOn");
+                mute.pressedSprite = Resources.Load<Sprite>("Sprites/SoundOff");
+            }
+            Run(Step);
+            buttons[0].GetComponent<SoundMute>().Press();
+            Assert.True(AudioListener.pause);
+            Assert.Equal(0f, AudioListener.volume);
+            Assert.All(buttons, b => Assert.Equal("SoundOff", b.GetComponent<Image>().sprite.name));
+            buttons[1].GetComponent<SoundMute>().Press();
+            Assert.False(AudioListener.pause);
+            Assert.Equal(1f, AudioListener.volume);
+            Assert.All(buttons, b => Assert.Equal("SoundOn", b.GetComponent<Image>().sprite.name));
+        }
+    }
+}
