@@ -13,7 +13,7 @@ namespace Game.Tests
 
         protected Frames()
         {
-            Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.GetTempFileName());
+            Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".json"));
             EngineLoop.Reset();
         }
 

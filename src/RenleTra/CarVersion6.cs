@@ -5,7 +5,7 @@ namespace RenleTra {
 	/// Kinematic driving on top of BasePhysCar2D, with the same speed rules as CarMovement. It
 	/// takes its tuning from the base and its speed from CurSpeed.
 	/// </summary>
-	public class CarVersion5 : BasePhysCar2D {
+	public class CarVersion6 : BasePhysCar2D {
 		
 		bool _braking = false; 
 		bool _reverse = false; 

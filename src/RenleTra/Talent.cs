@@ -1,0 +1,11 @@
+using System;
+
+namespace RenleTra
+{
+	[Serializable]
+	public class Talent
+	{
+		// Saved by SavesManager for each opened talent.
+		public int id;
+	}
+}
