@@ -369,7 +369,7 @@ public class GameSettings : Singleton<GameSettings>
 	
 	void Update () 
 	{
-		if(!RenleTra.GameManager.instance.Inited)
+		if(RenleTra.GameManager.instance == null || !RenleTra.GameManager.instance.Inited)
 		{
 			return;
 		}

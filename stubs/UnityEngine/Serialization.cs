@@ -297,6 +297,10 @@ namespace UnityEngine
         {
             Type t;
             if (types.TryGetValue(name, out t)) return t;
+            if (types.Count == 0)
+                foreach (var dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                    if (!AppDomain.CurrentDomain.GetAssemblies().Any(a => !a.IsDynamic && a.Location == dll))
+                        try { Assembly.LoadFrom(dll); } catch (Exception) { }
             var all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
                 .Where(x => typeof(Component).IsAssignableFrom(x) && !x.IsAbstract).ToArray();
             t = all.FirstOrDefault(x => x.FullName == name) ?? all.FirstOrDefault(x => x.Name == name);
