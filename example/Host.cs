@@ -17,7 +17,7 @@ namespace Example
         static readonly Dictionary<string, Tuple<int, string[]>> scenes = new Dictionary<string, Tuple<int, string[]>>
         {
             { "StartScene", Tuple.Create(0, new[] { "Prefabs/StartMenu" }) },
-            { "GlobalMap", Tuple.Create(1, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid" }) },
+            { "GlobalMap", Tuple.Create(1, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/HeroStartPositions", "Prefabs/Grid" }) },
         };
 
         static int Build(string name)

@@ -51,6 +51,8 @@ namespace Game.Tests
             Assert.True(manager.easylifeLevels != null && manager.hardlifeLevels != null);
             Assert.Same(manager.easylifeLevels, GamerController.Session.LifeLevels);
             Assert.True(GamerController.Session.IsSessionStarted);
+            var spawn = manager.hero.transform.position;
+            Assert.Contains(GameObject.Find("HeroStartPositions").GetComponent<HeroStartPositions>().points, p => p.position == spawn);
         }
     }
 }
