@@ -41,6 +41,7 @@ namespace Example
             Application.SceneLoader = Build;
             Application.LoadLevel("StartScene");
             EngineLoop.Step(Step);
+            EngineLoop.Step(Step);
         }
 
         public static void Wait(float seconds)
@@ -83,11 +84,14 @@ namespace Example
 
         static void Click(string name)
         {
-            var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name || b.onClickMethod == name);
-            if (button == null || button.onClickTarget == null) { Console.WriteLine("no button " + name); return; }
-            int number;
-            object value = button.onClickArgument == null ? null : int.TryParse(button.onClickArgument, out number) ? (object)number : button.onClickArgument;
-            button.onClickTarget.gameObject.SendMessage(button.onClickMethod, value, SendMessageOptions.RequireReceiver);
+            var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name || b.onClick.Any(c => c.method == name));
+            if (button == null) { Console.WriteLine("no button " + name); return; }
+            foreach (var call in button.onClick)
+            {
+                int number;
+                object value = call.argument == null ? null : int.TryParse(call.argument, out number) ? (object)number : call.argument;
+                call.target.SendMessage(call.method, value, SendMessageOptions.RequireReceiver);
+            }
             EngineLoop.Step(Step);
         }
 

@@ -45,18 +45,22 @@ public class StartGame : MonoBehaviour
     {
         BtnStart.SetActive(false);
         BtnExit.SetActive(false);
+        Power.SetActive(true);
     }
 
     /// <summary>
-    /// Both power buttons run the same intro sequence.
+    /// Both power buttons run the same intro sequence; Power01 is the normal game, Power02 the
+    /// hardcore one.
     /// </summary>
     public void Power01()
     {
+        GamerController.Session.SetDifficulty(GameSettings.EGameDifficulty.NORMAL);
         StartCoroutine(FTW());
     }
 
     public void Power02()
     {
+        GamerController.Session.SetDifficulty(GameSettings.EGameDifficulty.HARDCORE);
         StartCoroutine(FTW());
     }
 

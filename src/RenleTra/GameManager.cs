@@ -74,7 +74,10 @@ namespace RenleTra
 				StartCoroutine(FadeScreen());
 
 			GamerSession session = GamerController.Session;
-			SavesManager.Load(session);
+			if (session.IsNormalDifficulty())
+				SavesManager.Load(session);
+			else if (!session.IsSessionStarted)
+				session.SetLevelAndExp(0);
 			StagesData.Stage stage = StageManager.GetStageByIndex(settings.currentStageId);
 			session.LifeLevels.LoadData(stage, session.IsSessionStarted);
 			StageManager.LoadStageData(stage);

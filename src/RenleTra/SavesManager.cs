@@ -89,7 +89,7 @@ namespace RenleTra
 			int heroXp = PlayerPrefs.GetInt (HERO_XP, 0);
 			// A zero XP counts as no saved progress, so the hero starts from level 0.
 			if (heroXp > 0) {
-				session.SetLevelAndExp (level);
+				session.SetLevelAndExp (level, heroXp);
 			
 				// Full HP Heal
 				RPGAttribute att = GameManager.instance.GetHeroAttribute (ERPGAttributeType.HP);

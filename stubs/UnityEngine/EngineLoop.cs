@@ -52,6 +52,7 @@ namespace UnityEngine
             pendingLevel = null; frameCount = 0;
             Time.Reset(); Input.Reset(); Physics2D.Reset(); Resources.Reset(); PlayerPrefs.Reset();
             Application.loadedLevelName = null;
+            Application.quitRequested = false;
         }
 
         static void RunStarts()

@@ -59,17 +59,24 @@ namespace UnityEngine
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         [NonSerialized] float startedAt = -1f;
-        [NonSerialized] internal AudioClip lastOneShot;
+        [NonSerialized] float oneShotEnds = -1f;
 
         public bool isPlaying
         {
-            get { return startedAt >= 0f && (loop || clip == null || Time.unscaledTime - startedAt < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f)); }
+            get
+            {
+                return Time.unscaledTime < oneShotEnds
+                    || startedAt >= 0f && (loop || clip == null || Time.unscaledTime - startedAt < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f));
+            }
         }
 
         public void Play() { startedAt = Time.unscaledTime; }
-        public void Stop() { startedAt = -1f; }
+        public void Stop() { startedAt = oneShotEnds = -1f; }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            oneShotEnds = Time.unscaledTime + (clip == null ? 0f : clip.length);
+        }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {

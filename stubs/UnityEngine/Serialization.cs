@@ -66,7 +66,7 @@ namespace UnityEngine
             var o = v as Object;
             if ((object)o != null) { Object mapped; return map.TryGetValue(o, out mapped) ? mapped : o; }
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || IsEngine(t)) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string || (IsEngine(t) && t.IsValueType)) return v;
             if (t.IsArray)
             {
                 var a = (Array)v;

@@ -45,10 +45,16 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        // Host: the scene's wiring of the click, a method of a script on an object.
-        public MonoBehaviour onClickTarget;
-        public string onClickMethod;
-        public string onClickArgument;
+        // Host: the scene's wiring of the click, as Unity's persistent calls: a method sent to an object.
+        [Serializable]
+        public class Call
+        {
+            public GameObject target;
+            public string method;
+            public string argument;
+        }
+
+        public Call[] onClick = new Call[0];
     }
 
     public class Slider : Selectable

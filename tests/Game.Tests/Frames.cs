@@ -15,6 +15,10 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".json"));
             EngineLoop.Reset();
+            // A new game as a new process has it: a fresh session, nothing loaded yet.
+            GamerController.Session = new GamerSession();
+            RenleTra.SavesManager.SoftReset();
+            RenleTra.StageManager.Reset();
         }
 
         public void Dispose() { EngineLoop.Reset(); }

@@ -17,5 +17,21 @@ namespace Game.Tests
             SavesManager.Load(GamerController.Session);
             Assert.Equal(new[] { 2, 0 }, talents.GetOnlyOpened().ConvertAll(t => t.id));
         }
+
+        [Fact]
+        public void OpenStagesOnlyGrowAndResetClearsTheSave()
+        {
+            var settings = Singleton<GameSettings>.Instance;
+            GamerController.Session.SetLevelAndExp(2, 300);
+            settings.finishedBankCount = 2;
+            SavesManager.Save(GamerController.Session);
+            settings.finishedBankCount = 1;
+            SavesManager.Save(GamerController.Session);
+            Assert.Equal(2, SavesManager.GetOpenStages());
+            Assert.Equal(2, SavesManager.GetHeroLevel());
+            SavesManager.Reset();
+            Assert.Equal(0, SavesManager.GetOpenStages());
+            Assert.Equal(0, SavesManager.GetHeroLevel());
+        }
     }
 }
