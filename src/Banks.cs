@@ -345,20 +345,11 @@ public class Banks : MonoBehaviour
 			index = Random.Range(banks.Length - startInd, (banks.Length));
 			if(Singleton<GameSettings>.Instance.finishedBankCount >= 3)
 			{
-				if(last_bankLocations.IndexOf(index)>=0)
+				if(last_bankLocations.IndexOf(banks[index].bankLocationsIndex)>=0)
 				{
 					next = true;
 					tt_count++;
 				}
-			}
-		}
-		
-		if(Singleton<GameSettings>.Instance.finishedBankCount >= 3)
-		{
-			last_bankLocations.Add(index);
-			if(last_bankLocations.Count > 2)
-			{
-				last_bankLocations.RemoveAt(0);
 			}
 		}
 
@@ -369,9 +360,12 @@ public class Banks : MonoBehaviour
 			index = Random.Range(0, _maxNearest);	
 		}
 
-		// This adds a list index, while the line above and the retry check use sorted positions,
-		// so the history list holds both kinds of value.
+		// The history keeps the last two picks as list indexes.
 		last_bankLocations.Add(banks[index].bankLocationsIndex);
+		if(last_bankLocations.Count > 2)
+		{
+			last_bankLocations.RemoveAt(0);
+		}
 		Debug.Log("index " + index + "bankLocationsIndex" + banks[index].bankLocationsIndex);
 		
 		return banks[index].bankLocationsIndex;

@@ -40,11 +40,12 @@ namespace RenleTra
 			}
 
 		    // On GlobalMap, if any nearBankPosRules entry holds, the hero goes to
-		    // GlobalMapSpawnPosition. The random point and PublishHeroStartPosition are skipped.
+		    // GlobalMapSpawnPosition instead of a random point.
 		    if (Application.loadedLevelName == "GlobalMap" && useBankPos)
 			{
 				Singleton<GameSettings>.Instance.SetGameStatus(GameStatus.HERO_SPAWN);
 				hero.transform.position = Singleton<GameSettings>.Instance.GlobalMapSpawnPosition;
+				GameEvents.PublishHeroStartPosition();
 				yield break;
 			}
 

@@ -1,0 +1,91 @@
+using System.Linq;
+using Example;
+using RenleTra;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GlobalMapTests : MapFrames
+    {
+        static GameObject Hero { get { return GameManager.instance.hero; } }
+
+        // Walks the hero with the arrow keys until it stands on target or the scene changes.
+        static void WalkTo(Vector3 target)
+        {
+            string scene = Application.loadedLevelName;
+            for (int i = 0; i < 2000 && Application.loadedLevelName == scene; i++)
+            {
+                Vector3 d = target - Hero.transform.position;
+                if (d.magnitude < 0.2f) break;
+                Input.SetKey(KeyCode.RightArrow, d.x > 0.1f);
+                Input.SetKey(KeyCode.LeftArrow, d.x < -0.1f);
+                Input.SetKey(KeyCode.UpArrow, d.y > 0.1f);
+                Input.SetKey(KeyCode.DownArrow, d.y < -0.1f);
+                EngineLoop.Step(Step);
+            }
+            foreach (var key in new[] { KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.DownArrow }) Input.SetKey(key, false);
+            Host.Wait(1f);
+        }
+
+        static GlobalMapBank[] Banks() { return Object.FindObjectsOfType<GlobalMapBank>(); }
+
+        [Fact]
+        public void WalkingIntoTheOpenBanksDoorLoadsItsScene()
+        {
+            Host.Wait(2f);
+            var bank = Banks().Single(b => b.IsActive);
+            Assert.True(Vector2.Distance(bank.transform.position, Hero.transform.position) > 10f);
+            var doors = bank.GetComponentsInChildren<EnterRoomTrigger>();
+            var exits = doors.ToDictionary(d => d.bankEnter, d => d.exitPoint.position);
+            var door = doors.OrderBy(d => Vector2.Distance(d.transform.position, Hero.transform.position)).First();
+            WalkTo(door.transform.position);
+            Assert.Equal(bank.SceneName, Application.loadedLevelName);
+            var settings = Singleton<GameSettings>.Instance;
+            Assert.Equal(exits[settings.bankEnter], settings.GlobalMapSpawnPosition);
+            Assert.Equal(GameStatus.ENTER_TO_BANK, settings.gameStatus);
+        }
+
+        [Fact]
+        public void AClosedBanksDoorDoesNothing()
+        {
+            Host.Wait(2f);
+            var bank = Banks().First(b => !b.IsActive);
+            var door = bank.transform.Find("horiz_body/enter1");
+            WalkTo(door.position + new Vector3(0f, -2f, 0f));
+            WalkTo(door.position);
+            Assert.Equal("GlobalMap", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void AfterThreeBanksANewTargetRepeatsNeitherOfTheLastTwo()
+        {
+            Host.Wait(2f);
+            var settings = Singleton<GameSettings>.Instance;
+            settings.finishedBankCount = 3;
+            var picks = new System.Collections.Generic.List<int>();
+            for (int i = 0; i < 8; i++)
+            {
+                settings.cheat_codes.activateNexBank = true;
+                Host.Wait(Step);
+                picks.Add(settings.LastGeneratedBankIndex);
+            }
+            for (int i = 2; i < picks.Count; i++)
+                Assert.DoesNotContain(picks[i], new[] { picks[i - 1], picks[i - 2] });
+        }
+
+        [Fact]
+        public void BackFromABankTheHeroStartsAtTheBankExitAndPublishesIt()
+        {
+            var settings = Singleton<GameSettings>.Instance;
+            settings.GlobalMapSpawnPosition = new Vector3(3f, 4f, 0f);
+            settings.SetGameStatus(GameStatus.EXIT_FROM_BANK);
+            bool published = false;
+            GameEvents.onSetHeroStartPosition = () => published = true;
+            Application.LoadLevel("GlobalMap");
+            Host.Wait(1f);
+            Assert.Equal(new Vector3(3f, 4f, 0f), Hero.transform.position);
+            Assert.True(published);
+        }
+    }
+}
