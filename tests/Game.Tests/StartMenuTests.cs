@@ -23,7 +23,9 @@ namespace Game.Tests
         {
             SaveLevel(3, 620);
             Host.Boot();
+            Host.Wait(0.5f);
             Host.Execute("click Begin");
+            Assert.True(GameObject.Find("AudioSource_ButtonClick").GetComponent<AudioSource>().isPlaying);
             Assert.Equal("Уровень: 4", Label("Power01Level"));
             Host.Execute("click Power01");
             Host.Execute("press Space");
