@@ -25,7 +25,7 @@ namespace Game.Tests
             Host.Boot();
             Host.Wait(0.5f);
             Host.Execute("click Begin");
-            Assert.True(GameObject.Find("AudioSource_ButtonClick").GetComponent<AudioSource>().isPlaying);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.name == "AudioSource_ButtonClick" && a.isPlaying);
             Assert.Equal("Уровень: 4", Label("Power01Level"));
             Host.Execute("click Power01");
             Host.Execute("press Space");
