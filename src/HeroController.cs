@@ -461,10 +461,9 @@ public class HeroController : MonoBehaviour
         }
 
         FindHeroAnimator();
-        // Subscribed once per Awake through lambdas; the matching removals in OnDisable use new
-        // lambdas and so leave these handlers attached.
-        GameEvents.onHeroShoot += () => OnHeroShoot();
-        GameEvents.onHeroEquip += () => OnHeroEquip();
+        // Subscribed once per Awake; OnDisable removes the same handlers.
+        GameEvents.onHeroShoot += OnHeroShoot;
+        GameEvents.onHeroEquip += OnHeroEquip;
 
         _tireSlot = CarSprite.transform.FindChild("TireSlot");
         // Saved once at Awake; if the pivot was mid-slide when the object reloaded, that offset
@@ -482,10 +481,8 @@ public class HeroController : MonoBehaviour
     void OnDisable()
     {
         Debug.Log("Hero OnDisable");
-        // These removals build new lambdas, which are different delegate instances from the ones
-        // added in Awake, so they do not detach those handlers.
-        GameEvents.onHeroShoot -= () => OnHeroShoot();
-        GameEvents.onHeroEquip -= () => OnHeroEquip();
+        GameEvents.onHeroShoot -= OnHeroShoot;
+        GameEvents.onHeroEquip -= OnHeroEquip;
         StopAllCoroutines();
     }
 
@@ -675,9 +672,7 @@ public class HeroController : MonoBehaviour
 
         if (move.magnitude > 0.001f)
         {
-            // Vector3.Normalize returns a new vector and the result is discarded, so a diagonal
-            // press keeps magnitude about 1.41 before scaling by speed.
-            Vector3.Normalize(move);
+            move = Vector3.Normalize(move);
             move *= speed;
             rigidbody2D.velocity = move;
         } //if magnitude >0
@@ -833,9 +828,7 @@ public class HeroController : MonoBehaviour
 
         if (move.magnitude > 0.001f)
         {
-            // The normalized result is discarded here too, so diagonal walking runs about 1.41
-            // times faster than straight walking.
-            Vector3.Normalize(move);
+            move = Vector3.Normalize(move);
             move *= speed;
             rigidbody2D.velocity = move;
         } //if magnitude >0
@@ -868,9 +861,7 @@ public class HeroController : MonoBehaviour
             SetAnimatorSpeed(move.magnitude);
             if (move.magnitude > 0.001f)
             {
-                // Same as above: move keeps its raw axis length, up to about 1.41 on diagonals,
-                // before being multiplied by speed.
-                Vector3.Normalize(move);
+                move = Vector3.Normalize(move);
                 move *= speed;
                 rigidbody2D.velocity = move;
             } //if magnitude >0

@@ -100,8 +100,25 @@ namespace RenleTra
 
 		void Update()
 		{
-			if (Inited && Input.GetButtonDown(_params.pauseKey))
+			if (!Inited)
+				return;
+			if (Input.GetButtonDown(_params.pauseKey))
 				SetPause(!Singleton<GameSettings>.Instance.IsPause);
+			UpdateHud();
+		}
+
+		/// <summary>
+		/// The game time runs with the level, and the HUD shows it with the money and the hero's HP.
+		/// </summary>
+		void UpdateHud()
+		{
+			GameSettings settings = Singleton<GameSettings>.Instance;
+			RPGAttribute hp = GetHeroAttribute(ERPGAttributeType.HP);
+			LifeLevel level = GamerController.Session.LifeLevels.GetCurrentLevelData();
+			settings.gameTime += Time.deltaTime;
+			hud.SetValues(GetHeroController().GetCurrentBulletCount(), settings.heroDollars, settings.heroRubles,
+				hp.CurValue, hp.BaseValue, settings.gameTime, level == null ? 0 : level.level);
+			hud.dollarCount.text = settings.heroDollars.ToString("0");
 		}
 
 		void SetPause(bool pause)
