@@ -56,7 +56,12 @@ namespace Example
             return UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name);
         }
 
-        static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+        // A key by its KeyCode name, or by the input button it stands for.
+        static KeyCode Key(string name)
+        {
+            var buttons = new Dictionary<string, KeyCode> { { "Fire1", KeyCode.Mouse0 }, { "Cancel", KeyCode.Escape }, { "Jump", KeyCode.Space } };
+            return buttons.ContainsKey(name) ? buttons[name] : (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+        }
 
         static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 

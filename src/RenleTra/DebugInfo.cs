@@ -65,10 +65,10 @@ namespace RenleTra
 			{
 				if (line.show)
 				{
-					// A duplicate type is logged, then Hashtable.Add throws, so later entries are
-					// not registered.
+					// A duplicate type is logged and skipped; the first entry stays.
 					if (lines.ContainsKey(line.infoType)) {
 						Debug.LogError("DUBLICATE: " + line.infoType);
+						continue;
 					}
 					lines.Add(line.infoType, line);
 				}

@@ -108,17 +108,29 @@ namespace RenleTra
 		}
 
 		/// <summary>
-		/// The game time runs with the level, and the HUD shows it with the money and the hero's HP.
+		/// The game time runs with the level, and the HUD shows it with the money, the hero's HP,
+		/// level and experience, the kills and the anarchy level, in short labels on a narrow screen.
 		/// </summary>
 		void UpdateHud()
 		{
 			GameSettings settings = Singleton<GameSettings>.Instance;
+			GamerSession session = GamerController.Session;
+			Localization local = settings.local;
 			RPGAttribute hp = GetHeroAttribute(ERPGAttributeType.HP);
-			LifeLevel level = GamerController.Session.LifeLevels.GetCurrentLevelData();
+			LifeLevel level = session.LifeLevels.GetCurrentLevelData();
+			int anarchy = level == null ? 0 : level.level;
 			settings.gameTime += Time.deltaTime;
 			hud.SetValues(GetHeroController().GetCurrentBulletCount(), settings.heroDollars, settings.heroRubles,
-				hp.CurValue, hp.BaseValue, settings.gameTime, level == null ? 0 : level.level);
+				hp.CurValue, hp.BaseValue, settings.gameTime, anarchy);
 			hud.dollarCount.text = settings.heroDollars.ToString("0");
+			bool shortNames = Screen.width < _params.screenWidthForShortNames;
+			string s1 = string.Format("{0} {1}  {2} {3:0}/{4:0}", shortNames ? local.shortheroLevel : local.heroLevel, session.Level + 1,
+				shortNames ? local.shortHeroHp : local.heroHp, hp.CurValue, hp.BaseValue);
+			string s2 = string.Format("{0} {1}  {2} {3}", shortNames ? local.shortheroKills : local.heroKills, GamerController.Statistics.GetTotalKills(),
+				shortNames ? local.shortAnarchyLevel : local.anarchyLevel, anarchy + 1);
+			hud.SetHUDPanelValues(s1, s2, session.GetCurrentExpForLevelUp(), session.GetTotalExpForLevelUp(),
+				level == null ? 0 : Mathf.RoundToInt(level.levelTime), level == null ? 0 : Mathf.RoundToInt(level.duration));
+			hud.SetHPBarValues(hero.transform.position, hp.CurValue, hp.BaseValue);
 		}
 
 		void SetPause(bool pause)
