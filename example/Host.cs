@@ -71,16 +71,17 @@ namespace Example
             var words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return true;
             string arg = words.Length > 1 ? words[1] : null;
+            string rest = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : null;
             switch (words[0])
             {
                 case "press": Input.SetKey(Key(arg), true); EngineLoop.Step(Step); Input.SetKey(Key(arg), false); EngineLoop.Step(Step); break;
                 case "hold": Input.SetKey(Key(arg), true); Wait(Number(words[2])); Input.SetKey(Key(arg), false); break;
                 case "mouse": Input.mousePosition = new Vector3(Number(arg), Number(words[2]), 0f); break;
-                case "aim": Input.mousePosition = Camera.main.WorldToScreenPoint(Named(arg).transform.position); break;
-                case "click": Click(arg); break;
+                case "aim": Input.mousePosition = Camera.main.WorldToScreenPoint(Named(rest).transform.position); break;
+                case "click": Click(rest); break;
                 case "wait": Wait(Number(arg)); break;
                 case "scene": Console.WriteLine("scene: " + Application.loadedLevelName); break;
-                case "where": Where(arg); break;
+                case "where": Where(rest); break;
                 case "hud": Hud(); break;
                 case "sound": Sound(); break;
                 case "quit": return false;

@@ -17,6 +17,8 @@ namespace Game.Tests
             EngineLoop.Reset();
             // A new game as a new process has it: a fresh session, nothing loaded yet.
             GamerController.Session = new GamerSession();
+            GamerController.Statistics.Reset();
+            Screen.SetResolution(800, 600, false);
             RenleTra.SavesManager.SoftReset();
             RenleTra.StageManager.Reset();
         }

@@ -1,0 +1,94 @@
+using Example;
+using RenleTra;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CameraTests : Frames
+    {
+        static GameObject Hero { get { return GameManager.instance.hero; } }
+
+        static void StartBesideACar()
+        {
+            Host.Boot();
+            Resources.Load<GameObject>("Prefabs/HeroStartPositions").GetComponent<HeroStartPositions>().debugIndex = 0;
+            foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 2" }) Host.Execute(command);
+        }
+
+        [Fact]
+        public void TheCameraFollowsTheHeroWithinItsMargin()
+        {
+            StartBesideACar();
+            var camera = Camera.main;
+            float start = camera.transform.position.x;
+            Host.Execute("hold D 2");
+            Host.Wait(3f);
+            float margin = camera.GetComponent<APCamera>().m_marginX;
+            Assert.InRange(Hero.transform.position.x - camera.transform.position.x, 0f, margin + 0.05f);
+            Assert.True(camera.transform.position.x > start + 5f);
+        }
+
+        [Fact]
+        public void TheCarTakesItsCameraDataAndGivesTheHerosBack()
+        {
+            StartBesideACar();
+            var camera = Camera.main;
+            var ap = camera.GetComponent<APCamera>();
+            float heroSize = camera.orthographicSize;
+            var controller = Hero.GetComponent<HeroController>();
+            Host.Execute("press Space");
+            Host.Wait(0.5f);
+            Assert.Equal(controller.carCamera.size, camera.orthographicSize);
+            Assert.Same(controller.cameraPivot.transform, ap.player);
+            Host.Wait(3f);
+            Host.Execute("press Space");
+            Assert.False(controller.IsInCar);
+            Assert.Equal(heroSize, camera.orthographicSize);
+            Assert.Same(Hero.transform, ap.player);
+        }
+
+        [Fact]
+        public void ZoomScalesWithTheCarsSpeed()
+        {
+            StartBesideACar();
+            var zoomed = new GameObject("Zoomed").AddComponent<Zoom>();
+            zoomed.HeroObgj = Hero;
+            zoomed.Near = 1f;
+            zoomed.Far = 0.5f;
+            Host.Execute("press Space");
+            Host.Wait(0.5f);
+            Assert.Equal(1f, zoomed.transform.localScale.x, 2);
+            Input.SetKey(KeyCode.W, true);
+            Host.Wait(2f);
+            Input.SetKey(KeyCode.W, false);
+            float factor = Hero.GetComponent<HeroController>().GetSpeedFactor();
+            Assert.True(factor > 0.5f);
+            Assert.Equal(1f - 0.5f * factor, zoomed.transform.localScale.x, 2);
+        }
+
+        [Fact]
+        public void AimCameraStartsOnTheHeroAndLeansTowardTheAim()
+        {
+            StartBesideACar();
+            var aim = new GameObject("Aim").AddComponent<AimCamera>();
+            aim.inRadius = 3f;
+            aim.outRadius = 10f;
+            aim.moveSpeed = 4f;
+            aim.transform.position = new Vector3(0f, 0f, -10f);
+            Host.Wait(0.5f);
+            Assert.Equal(new Vector3(0f, 0f, -10f), aim.transform.position);
+            Input.mousePosition = Camera.main.WorldToScreenPoint(Hero.transform.position);
+            GameEvents.PublishHeroStartPosition();
+            Host.Wait(0.3f);
+            var hero = Hero.transform.position;
+            Assert.Equal(new Vector3(hero.x, hero.y, -10f), aim.transform.position);
+            Input.mousePosition = Camera.main.WorldToScreenPoint(hero + new Vector3(5f, 0f, 0f));
+            Host.Wait(0.25f);
+            Assert.True(aim.transform.position.x > hero.x + 0.2f);
+            var visible = Camera.main.OrthographicBounds();
+            Assert.Equal(2f * Camera.main.orthographicSize, visible.size.y);
+            Assert.Equal(visible.size.y * Screen.width / Screen.height, visible.size.x, 3);
+        }
+    }
+}
