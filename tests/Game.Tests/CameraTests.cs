@@ -90,5 +90,29 @@ namespace Game.Tests
             Assert.Equal(2f * Camera.main.orthographicSize, visible.size.y);
             Assert.Equal(visible.size.y * Screen.width / Screen.height, visible.size.x, 3);
         }
+    
+        [Fact]
+        public void SceneCamerasFollowTheirTargetsInsideTheLevel()
+        {
+            var player = new GameObject("Player").transform;
+            var area = new GameObject("Bounds").AddComponent<BoxCollider2D>();
+            area.size = new Vector2(40f, 20f);
+            var cam = new GameObject("Cam");
+            cam.AddComponent<Camera>().orthographicSize = 5f;
+            var controller = cam.AddComponent<CameraController_tmp>();
+            controller.player = player;
+            controller.margin = new Vector2(2f, 2f);
+            controller.bounds = area;
+            var follow = new GameObject("Follow").AddComponent<FollowCamera>();
+            follow.target = player;
+            Run(Step);
+            player.position = new Vector3(5f, 1f, 0f);
+            Run(Step);
+            Assert.Equal(new Vector3(3f, 0f, 0f), cam.transform.position);
+            Assert.Equal(new Vector3(5f, 1f, 0f), follow.transform.position);
+            player.position = new Vector3(30f, 30f, 0f);
+            Run(Step);
+            Assert.True(new Vector3(20f - 5f * 800f / 600f, 5f, 0f) == cam.transform.position);
+        }
     }
 }
