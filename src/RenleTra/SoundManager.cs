@@ -291,7 +291,7 @@ namespace RenleTra
 			}
 			return sg.audioClip.length;
 		}
-		public float PlayFadeIn(int _soundid, float fadeInTime, float volume = 0, float pit = 0, GameObject go = null)
+		public float PlayFadeIn(int _soundid, float fadeInTime, float volume = 1, float pit = 0, GameObject go = null)
 		{
 			// Starts almost silent (0.001) so the coroutine can raise the volume; a 0 result means
 			// playback was skipped.
@@ -306,9 +306,14 @@ namespace RenleTra
 			StartCoroutine(CommonFuncs.FadeInMusic(sg.Source, volume * sg.volumeCoef, fadeInTime));
 			return sg.audioClip.length;
 		}
-		public float PlayFadeOut(int _soundid, float fadeOutTime, float volume = 0, float pit = 0, GameObject go = null)
+		public float PlayFadeOut(int _soundid, float fadeOutTime, float volume = 1, float pit = 0, GameObject go = null)
 		{
 			int soundIndex = FindSound(_soundid);
+			if (soundIndex == -1)
+			{
+				Debug.LogWarning("SoudManager error: sound " + _soundid + " is not founded");
+				return 0;
+			}
 			SoundGroup sg = sound_List[soundIndex];
 			StartCoroutine(CommonFuncs.FadeOutMusic(sg.Source, volume * sg.volumeCoef, fadeOutTime));
 			return sg.audioClip.length;
