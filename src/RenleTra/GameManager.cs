@@ -60,9 +60,13 @@ namespace RenleTra
 			hud.OnContinue = () => SetPause(false);
 			hud.OnRevive = () => {
 				hud.ShowDiePanel(false);
+				if (settings.heroResurrectionType == GameSettings.HeroResurrectionType.ERASE_MONEY
+					|| settings.heroResurrectionType == GameSettings.HeroResurrectionType.NOT_ERASE_MONEY_AT_EASY && !GamerController.Session.IsNormalDifficulty())
+					settings.heroDollars = 0;
 				GetHeroHealth().Revive();
 			};
 			hud.OnRestart = () => {
+				GetHeroAttribute(ERPGAttributeType.HP).HealFull();
 				SetGameStatus(globalMap ? GameStatus.RESTART_AFTER_DEAD : GameStatus.RESTART_AFTER_DEAD_INBANK);
 				StartCoroutine(LoadLevel(Application.loadedLevelName));
 			};

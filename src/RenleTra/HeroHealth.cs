@@ -222,7 +222,7 @@ namespace RenleTra
 			if (IsInCar())
 			{
 	            //это ерунда для тестов
-				if (Singleton<GameSettings>.Instance.cheat_codes.god_mode && Singleton<GameSettings>.Instance.cheat_codes.god_modeType ==  GameSettings.CheatCodes.GodModeType.CAR)
+				if (Singleton<GameSettings>.Instance.cheat_codes.god_mode && (Singleton<GameSettings>.Instance.cheat_codes.god_modeType ==  GameSettings.CheatCodes.GodModeType.CAR || Singleton<GameSettings>.Instance.cheat_codes.god_modeType == GameSettings.CheatCodes.GodModeType.ALL))
 					return;
 
 	          //получаем урон для машины
@@ -231,7 +231,7 @@ namespace RenleTra
 			}
 			else
 			{
-				if (Singleton<GameSettings>.Instance.cheat_codes.god_mode && Singleton<GameSettings>.Instance.cheat_codes.god_modeType ==  GameSettings.CheatCodes.GodModeType.HERO)
+				if (Singleton<GameSettings>.Instance.cheat_codes.god_mode && (Singleton<GameSettings>.Instance.cheat_codes.god_modeType ==  GameSettings.CheatCodes.GodModeType.HERO || Singleton<GameSettings>.Instance.cheat_codes.god_modeType == GameSettings.CheatCodes.GodModeType.ALL))
 					return;
 
 				if (IsGoodTime)

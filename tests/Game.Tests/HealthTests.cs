@@ -1,0 +1,89 @@
+using Example;
+using RenleTra;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HealthTests : MapFrames
+    {
+        static HeroHealth Health { get { return GameManager.instance.GetHeroHealth(); } }
+        static RPGAttribute Hp { get { return GamerController.Session.AttributeByType(ERPGAttributeType.HP); } }
+        static bool Shown(string path) { return GameManager.instance.hud.transform.Find(path).gameObject.activeInHierarchy; }
+
+        [Fact]
+        public void TheHeroDiesAtZeroAndTheDiePanelRevivesOrRestarts()
+        {
+            Health.makeDamage(40f);
+            Assert.Equal(60f, Hp.CurValue);
+            Assert.True(Shown("DamageImage"));
+            Health.makeDamage(40f);
+            Assert.Equal(60f, Hp.CurValue);
+            Host.Wait(1.1f);
+            Health.makeDamage(60f);
+            Host.Wait(1f);
+            Assert.True(Health.IsDead);
+            Host.Wait(Singleton<GameSettings>.Instance.GlobalParams.heroDieImagefadeInTime);
+            Assert.True(Shown("DiePanel"));
+            Assert.Equal(GameStatus.HERO_DEAD, Singleton<GameSettings>.Instance.gameStatus);
+            Host.Execute("click Revive");
+            Assert.False(Health.IsDead);
+            Assert.False(Shown("DiePanel"));
+            Assert.Equal(Hp.BaseValue, Hp.CurValue);
+            Host.Wait(1.1f);
+            Health.makeDamage(1000f);
+            Host.Wait(5f);
+            var oldHero = GameManager.instance.hero;
+            Host.Execute("click DieRestart");
+            Host.Wait(1f);
+            Assert.Equal("GlobalMap", Application.loadedLevelName);
+            Assert.True(oldHero == null);
+            Assert.False(Health.IsDead);
+            Assert.Equal(Hp.BaseValue, Hp.CurValue);
+            Host.Wait(1.1f);
+            Health.makeDamage(1000f);
+            Host.Wait(5f);
+            Host.Execute("click DieExit");
+            Host.Wait(1f);
+            Assert.Equal("StartScene", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void GodModesSpareWhatTheyName()
+        {
+            var cheats = Singleton<GameSettings>.Instance.cheat_codes;
+            cheats.god_mode = true;
+            foreach (var mode in new[] { GameSettings.CheatCodes.GodModeType.HERO, GameSettings.CheatCodes.GodModeType.ALL, GameSettings.CheatCodes.GodModeType.POLICE_NEVER_SEES_YOU })
+            {
+                cheats.god_modeType = mode;
+                Health.makeDamage(10f);
+                Assert.Equal(Hp.BaseValue, Hp.CurValue);
+            }
+            cheats.god_modeType = GameSettings.CheatCodes.GodModeType.CAR;
+            Health.makeDamage(10f);
+            Assert.Equal(Hp.BaseValue - 10f, Hp.CurValue);
+            Host.Wait(1.1f);
+            cheats.god_mode = false;
+            cheats.god_modeType = GameSettings.CheatCodes.GodModeType.ALL;
+            Health.makeDamage(10f);
+            Assert.Equal(Hp.BaseValue - 20f, Hp.CurValue);
+        }
+
+        [Fact]
+        public void HardcoreRevivalErasesTheDollarsAndNormalKeepsThem()
+        {
+            var settings = Singleton<GameSettings>.Instance;
+            settings.heroDollars = 500f;
+            Health.makeDamage(1000f);
+            Host.Wait(5f);
+            Host.Execute("click Revive");
+            Assert.Equal(500f, settings.heroDollars);
+            Host.Wait(2f);
+            GamerController.Session.SetDifficulty(GameSettings.EGameDifficulty.HARDCORE);
+            Health.makeDamage(1000f);
+            Host.Wait(5f);
+            Host.Execute("click Revive");
+            Assert.Equal(0f, settings.heroDollars);
+        }
+    }
+}
