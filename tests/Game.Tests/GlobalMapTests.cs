@@ -34,6 +34,7 @@ namespace Game.Tests
         public void WalkingIntoTheOpenBanksDoorLoadsItsScene()
         {
             Host.Wait(2f);
+            Assert.All(Banks(), b => Assert.Equal("BankLong", b.transform.Find("horiz_body").GetComponent<SpriteRenderer>().sprite.name));
             var bank = Banks().Single(b => b.IsActive);
             Assert.True(Vector2.Distance(bank.transform.position, Hero.transform.position) > 10f);
             var doors = bank.GetComponentsInChildren<EnterRoomTrigger>();
