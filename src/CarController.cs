@@ -20,7 +20,7 @@ public class CarController : MonoBehaviour {
         }
         // With no input the previous velocity is kept, so the car coasts.
         if (vel.magnitude > 0.001) {
-            Vector3.Normalize(vel);
+            vel = Vector3.Normalize(vel);
             vel *= speed;
             rigidbody2D.velocity = vel;
         }

@@ -20,7 +20,25 @@ namespace UnityEngine
         internal static string pendingLevel;
         internal static int frameCount;
 
+        static readonly HashSet<Renderer> visible = new HashSet<Renderer>();
+
         internal static void Register(GameObject go) { objects.Add(go); }
+
+        // OnBecameVisible/OnBecameInvisible when a renderer, the box of its transform, comes into or
+        // leaves the main camera's view (or is disabled).
+        static void Cull()
+        {
+            var cam = Camera.main;
+            foreach (var r in Object.FindObjectsOfType<Renderer>().Union(visible).ToArray())
+            {
+                Vector3 d = cam == null ? Vector3.zero : r.transform.position - cam.transform.position, e = r.transform.lossyScale * 0.5f;
+                bool seen = cam != null && !r.destroyed && r.enabled && r.gameObject.activeInHierarchy
+                    && Mathf.Abs(d.x) <= cam.orthographicSize * Screen.width / Screen.height + Mathf.Abs(e.x) && Mathf.Abs(d.y) <= cam.orthographicSize + Mathf.Abs(e.y);
+                if (seen == visible.Contains(r)) continue;
+                if (seen) visible.Add(r); else visible.Remove(r);
+                Broadcast(r.gameObject, seen ? "OnBecameVisible" : "OnBecameInvisible", null);
+            }
+        }
 
         internal static GameObject[] SceneObjects() { return objects.Where(o => !o.destroyed).ToArray(); }
 
@@ -38,6 +56,7 @@ namespace UnityEngine
             RunInvokes();
             Resume(Coroutine.Wait.Frame);
             Each("LateUpdate");
+            Cull();
             Resume(Coroutine.Wait.EndOfFrame);
             RunDestroys();
             if (pendingLevel != null) LoadLevel();
@@ -48,7 +67,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in SceneObjects()) if ((object)go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); destroys.Clear(); invokes.Clear();
+            objects.Clear(); behaviours.Clear(); visible.Clear(); destroys.Clear(); invokes.Clear();
             pendingLevel = null; frameCount = 0;
             Time.Reset(); Input.Reset(); Physics2D.Reset(); Resources.Reset(); PlayerPrefs.Reset();
             Application.loadedLevelName = null;

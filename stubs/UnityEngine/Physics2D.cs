@@ -186,7 +186,7 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        static bool Slab(float o, float d, float min, float max, ref float enter, ref float exit)
+        internal static bool Slab(float o, float d, float min, float max, ref float enter, ref float exit)
         {
             if (Mathf.Abs(d) < 1e-8f) return o >= min && o <= max;
             float t1 = (min - o) / d, t2 = (max - o) / d;
@@ -198,11 +198,24 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // There are no 3D colliders in this 2D game.
+        // The game's scenes hold no 3D colliders; one that a scene adds is the box of its
+        // transform (a default BoxCollider, or a Quad's), and the ray hits the nearest.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
-            return false;
+            bool hit = false;
+            foreach (var c in Object.FindObjectsOfType<Collider>().Where(c => c.enabled))
+            {
+                Vector3 p = c.transform.position, e = c.transform.lossyScale * 0.5f, o = ray.origin, d = ray.direction;
+                float enter = 0f, exit = hit ? hitInfo.distance : maxDistance;
+                if (Physics2D.Slab(o.x, d.x, p.x - Mathf.Abs(e.x), p.x + Mathf.Abs(e.x), ref enter, ref exit) && Physics2D.Slab(o.y, d.y, p.y - Mathf.Abs(e.y), p.y + Mathf.Abs(e.y), ref enter, ref exit)
+                    && Physics2D.Slab(o.z, d.z, p.z - Mathf.Abs(e.z), p.z + Mathf.Abs(e.z), ref enter, ref exit))
+                {
+                    hitInfo = new RaycastHit { point = ray.GetPoint(enter), distance = enter };
+                    hit = true;
+                }
+            }
+            return hit;
         }
     }
 }
