@@ -20,7 +20,7 @@ namespace RenleTra
 
         bool _isDead = false;
 
-        bool _canEnterCar = false;
+        bool _canEnterCar = true;
 
         /// <summary>
         /// The old motor stops before the new one starts, so only one sprite and one music track
@@ -125,6 +125,12 @@ namespace RenleTra
         {
             if (car.tag == "EmptyCar" && !_inCar && _canEnterCar)
             {
+                // The hero takes the parked car's place and drives it.
+                transform.position = car.transform.position;
+                transform.rotation = car.transform.rotation;
+                Destroy(car);
+                EnterCar(true);
+                ChangeMotor();
             }
         }
 

@@ -70,6 +70,16 @@ namespace Game.Tests
 
             Hold("W", 1f);
             Assert.InRange(hero.transform.position.y, 0.95f * 3f, 1.05f * 3f);
+            hero.AddComponent<BoxCollider2D>();
+            var parked = new GameObject("Parked");
+            parked.tag = "EmptyCar";
+            parked.AddComponent<BoxCollider2D>();
+            parked.transform.position = hero.transform.position + new Vector3(0f, 0.5f, 0f);
+            Run(Step * 2);
+            Assert.True(parked == null && controller.carMotor.sprite.activeSelf && !controller.heroMotor.sprite.activeSelf);
+            Hold("Space", Step);
+            Assert.True(controller.heroMotor.sprite.activeSelf);
+            Assert.NotNull(GameObject.FindGameObjectWithTag("EmptyCar"));
             Input.mousePosition = camera.WorldToScreenPoint(hero.transform.position + new Vector3(5, 0, 0));
             Run(Step);
             Assert.InRange(hero.transform.eulerAngles.z, 89f, 91f);
