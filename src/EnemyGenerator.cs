@@ -195,8 +195,8 @@ public class EnemyGenerator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Picks a random point on an ellipse around the target: the horizontal radius comes from the
-    /// enemy spawn range and the vertical radius from hMin..hMax scaled by displaySizeCoef, then
+    /// Picks a random point on an ellipse around the target: the horizontal radius comes from
+    /// hMin..hMax and the vertical radius from the same range scaled by displaySizeCoef, then
     /// the point is snapped by NormalizeXY.
     /// </summary>
     Vector2 CalcEnemyPos(float hMin, float hMax) {
@@ -207,7 +207,7 @@ public class EnemyGenerator : MonoBehaviour {
         // radians.
         float angle = Random.Range(0, 360);
 
-        float horDist = Random.Range(enemySpawnHorDistMin, enemySpawnHorDistMax);
+        float horDist = Random.Range(hMin, hMax);
         float vertDist = Random.Range(vMin, vMax);
         Vector3 targetPos = target.position;
         float x_offset = vertDist * Mathf.Cos(angle * 0.017453292f);

@@ -50,9 +50,7 @@ public abstract class Gun {
 
     public void recharge(){
 
-		// isRecharge stays false during the reload, so fire can go on while bullets are being
-		// added.
-		isRecharge = false;
+		isRecharge = true;
 		rechargeWeaponTimer.Start ();
     }   
 

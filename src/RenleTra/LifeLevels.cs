@@ -367,13 +367,13 @@ namespace RenleTra
 			if (stageData == null)
 				return;
 
-			if (levels == null || currentLevel >= levels.Count) {
-				return;
-			}
-						
 			// A running session resumes its saved level. Otherwise the stage's anarchyLevel is the
 			// start.
 			currentLevel = isSessionStarted ? Singleton<GameSettings>.Instance.currentLevel : stageData.anarchyLevel;
+
+			if (levels == null || currentLevel >= levels.Count) {
+				return;
+			}
 									
 			currentTime = Singleton<GameSettings>.Instance.currentTotalTime;
 

@@ -229,7 +229,7 @@ namespace RenleTra
 		{
 			if (Time.time > nextFire && !isRecharge) 
 			{
-				if (currentBulletCount == 0) 
+				if (currentBulletCount <= 0) 
 				{
 					StartCoroutine(Recharge());
 				} 
@@ -245,7 +245,7 @@ namespace RenleTra
 					Burst(angle, gun);
 					// The clip can go below zero when a burst fires more bullets than remain;
 					// those shots are still fired.
-					if (currentBulletCount == 0) 
+					if (currentBulletCount <= 0) 
 					{
 						StartCoroutine (Recharge ());
 					}

@@ -99,14 +99,12 @@ public class TrashMan : MonoBehaviour
         return bin;
     }
 
-    // A new instance, inactive: its Awake and OnEnable run when it is first spawned.
+    // A new instance, made as the prefab is (Awake and OnEnable run now), then put away inactive.
     static GameObject Create(TrashManRecycleBin bin)
     {
-        bool active = bin.prefab.activeSelf;
-        if (active) bin.prefab.SetActive(false);
         var go = (GameObject)Instantiate(bin.prefab);
-        if (active) bin.prefab.SetActive(true);
         binOf[go] = bin;
+        go.SetActive(false);
         return go;
     }
 

@@ -7,6 +7,12 @@ namespace Game.Tests
 {
     public class HealthTests : MapFrames
     {
+        public HealthTests()
+        {
+            // No enemies: the hero's damage here is the test's own.
+            GamerController.Session.LifeLevels.StopTimer();
+        }
+
         static HeroHealth Health { get { return GameManager.instance.GetHeroHealth(); } }
         static RPGAttribute Hp { get { return GamerController.Session.AttributeByType(ERPGAttributeType.HP); } }
         static bool Shown(string path) { return GameManager.instance.hud.transform.Find(path).gameObject.activeInHierarchy; }
