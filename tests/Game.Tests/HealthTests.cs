@@ -29,7 +29,8 @@ namespace Game.Tests
             Health.makeDamage(60f);
             Host.Wait(1f);
             Assert.True(Health.IsDead);
-            Host.Wait(Singleton<GameSettings>.Instance.GlobalParams.heroDieImagefadeInTime);
+            // The death sound plays out, then the die panel comes after the damage image's fade.
+            Host.Wait(1.2f + Singleton<GameSettings>.Instance.GlobalParams.heroDieImagefadeInTime);
             Assert.True(Shown("DiePanel"));
             Assert.Equal(GameStatus.HERO_DEAD, Singleton<GameSettings>.Instance.gameStatus);
             Host.Execute("click Revive");
@@ -38,7 +39,7 @@ namespace Game.Tests
             Assert.Equal(Hp.BaseValue, Hp.CurValue);
             Host.Wait(1.1f);
             Health.makeDamage(1000f);
-            Host.Wait(5f);
+            Host.Wait(6f);
             var oldHero = GameManager.instance.hero;
             Host.Execute("click DieRestart");
             Host.Wait(1f);
@@ -48,7 +49,7 @@ namespace Game.Tests
             Assert.Equal(Hp.BaseValue, Hp.CurValue);
             Host.Wait(1.1f);
             Health.makeDamage(1000f);
-            Host.Wait(5f);
+            Host.Wait(6f);
             Host.Execute("click DieExit");
             Host.Wait(1f);
             Assert.Equal("StartScene", Application.loadedLevelName);
@@ -81,13 +82,13 @@ namespace Game.Tests
             var settings = Singleton<GameSettings>.Instance;
             settings.heroDollars = 500f;
             Health.makeDamage(1000f);
-            Host.Wait(5f);
+            Host.Wait(6f);
             Host.Execute("click Revive");
             Assert.Equal(500f, settings.heroDollars);
             Host.Wait(2f);
             GamerController.Session.SetDifficulty(GameSettings.EGameDifficulty.HARDCORE);
             Health.makeDamage(1000f);
-            Host.Wait(5f);
+            Host.Wait(6f);
             Host.Execute("click Revive");
             Assert.Equal(0f, settings.heroDollars);
         }

@@ -63,6 +63,8 @@ namespace Game.Tests
             Host.Execute("press Space");
             Assert.True(Controller.IsInCar);
             Assert.True(Walked("W", 2f) > 3f);
+            // Only the second motor keeps the controller's speed, which the tire marks follow.
+            Assert.Equal(motor == HeroController.CarMotorType.VERSION_2, Object.FindObjectsOfType<GameObject>().Any(g => g.name == "Tire(Clone)"));
         }
 
         [Fact]

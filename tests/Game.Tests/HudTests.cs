@@ -83,5 +83,16 @@ namespace Game.Tests
             info.ShowDebugLine(DebugInfo.DebugInfoType.FPS, "fps");
             Assert.Equal(new[] { "bank", "", "fps" }, Hud.transform.Find("DebugPanel").GetComponentsInChildren<Text>().Select(t => t.text).ToArray());
         }
+    
+        [Fact]
+        public void TheDebugPanelShowsItsLinesWhenTheParamsAskForIt()
+        {
+            Assert.False(Shown("DebugPanel"));
+            Host.Boot();
+            Singleton<GameSettings>.Instance.GlobalParams.showDebugPanel = true;
+            foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 3" }) Host.Execute(command);
+            Assert.True(Shown("DebugPanel"));
+            Assert.StartsWith("BANK: Bank", Text("DebugPanel/DebugText0"));
+        }
     }
 }

@@ -57,5 +57,21 @@ namespace Game.Tests
             Assert.False(AudioListener.pause);
             Assert.Equal(1f, AudioListener.volume);
         }
+    
+        [Fact]
+        public void TheMapsMusicRisesToItsGroupsVolumeAndAShotIsHeard()
+        {
+            Host.Boot();
+            foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 1" }) Host.Execute(command);
+            GamerController.Session.LifeLevels.StopTimer();
+            var music = Source("MapMusic");
+            Assert.InRange(music.volume, 0.1f, 0.7f);
+            Host.Wait(2f);
+            Assert.Equal(0.8f, music.volume, 3);
+            Input.SetKey(KeyCode.Mouse0, true);
+            Host.Wait(0.1f);
+            Input.SetKey(KeyCode.Mouse0, false);
+            Assert.True(Source("Shot").isPlaying);
+        }
     }
 }
