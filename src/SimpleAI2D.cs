@@ -130,10 +130,8 @@ public class SimpleAI2D : Pathfinding2D {
 	void CheckStop(){
 		float len = Vector3.Distance(transform.position, Player.position);
 		_canMoving = true;
-		if (len < stopDist){
-			// Within stopDist the speed drops to zero, while _canMoving is always left true.
-			_curSpeed = 0;
-		}
+		// Within stopDist the speed drops to zero, while _canMoving is always left true.
+		_curSpeed = len < stopDist ? 0 : Speed;
 		
 	}
 	
@@ -299,10 +297,10 @@ public class SimpleAI2D : Pathfinding2D {
 			Vector3 dir = target - transform.position;
 			dir.Normalize();
 			// With smoothMoving this runs from FixedUpdate through the rigidbody. Otherwise the
-			// transform moves Speed*deltaTime per Update.
-			rigidbody2D.velocity = dir * Speed;
+			// transform moves _curSpeed*deltaTime per Update.
+			rigidbody2D.velocity = dir * _curSpeed;
 		} else {
-			transform.position = Vector3.MoveTowards(transform.position,target,Time.deltaTime * Speed);
+			transform.position = Vector3.MoveTowards(transform.position,target,Time.deltaTime * _curSpeed);
 		}
 	
 	}

@@ -61,13 +61,16 @@ namespace Game.Tests
             var wall = GameObject.Find("Wall1").collider2D.bounds;
             var enemy = Place("Enemy", new Vector3(Hero.transform.position.x, wall.min.y - 8.5f, 0f));
             float leftmost = enemy.transform.position.x;
-            for (int i = 0; i < 600 && Vector3.Distance(enemy.transform.position, Hero.transform.position) > 1.5f; i++)
+            float stop = enemy.GetComponent<SimpleAI2D>().stopDist;
+            for (int i = 0; i < 600 && Vector3.Distance(enemy.transform.position, Hero.transform.position) > stop + 0.1f; i++)
             {
                 Host.Wait(Host.Step);
                 leftmost = Mathf.Min(leftmost, enemy.transform.position.x);
             }
-            Assert.InRange(Vector3.Distance(enemy.transform.position, Hero.transform.position), 0f, 1.5f);
             Assert.True(leftmost < wall.min.x + 1f);
+            // It stops at its distance instead of walking onto the hero.
+            Host.Wait(1f);
+            Assert.InRange(Vector3.Distance(enemy.transform.position, Hero.transform.position), stop - 0.5f, stop + 0.2f);
         }
 
         [Fact]
