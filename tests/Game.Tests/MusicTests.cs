@@ -53,6 +53,8 @@ namespace Game.Tests
             foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 1", "click Mute" }) Host.Execute(command);
             Assert.True(AudioListener.pause);
             Assert.Equal(0f, AudioListener.volume);
+            GameObject.Find("Mute").SendMessage("OnApplicationFocus", false, SendMessageOptions.RequireReceiver);
+            Assert.True(AudioListener.pause);
             Host.Execute("click Mute");
             Assert.False(AudioListener.pause);
             Assert.Equal(1f, AudioListener.volume);
@@ -72,6 +74,26 @@ namespace Game.Tests
             Host.Wait(0.1f);
             Input.SetKey(KeyCode.Mouse0, false);
             Assert.True(Source("Shot").isPlaying);
+        }
+    
+        [Fact]
+        public void AUiClickPlaysItsClipAndAnswersWhenItEnds()
+        {
+            var button = new GameObject("Button");
+            button.AddComponent<AudioSource>();
+            var ui = button.AddComponent<ExtensionsUI>();
+            ui.clip = Resources.Load<AudioClip>("Sounds/Click#0.5");
+            Run(Step);
+            var log = new System.IO.StringWriter();
+            var console = System.Console.Out;
+            System.Console.SetOut(log);
+            ui.Click();
+            Run(0.4f);
+            Assert.True(button.audio.isPlaying);
+            Assert.DoesNotContain("click", log.ToString());
+            Run(0.2f);
+            System.Console.SetOut(console);
+            Assert.Contains("click", log.ToString());
         }
     }
 }
