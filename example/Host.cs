@@ -18,8 +18,16 @@ namespace Example
         {
             { "StartScene", Tuple.Create(0, new[] { "Prefabs/StartMenu" }) },
             { "GlobalMap", Tuple.Create(1, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/MapStarter", "Prefabs/PlayerCombined", "Prefabs/HeroStartPositions", "Prefabs/Grid", "Prefabs/GlobalMapBanks", "Prefabs/ParkedCars", "Prefabs/Pickups", "Prefabs/SlowZone", "Prefabs/TrashMan", "Prefabs/Walls", "Prefabs/Roads", "Prefabs/WeaponPickup" }) },
-            { "Bank01", Tuple.Create(2, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan" }) },
-            { "Bank02", Tuple.Create(4, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan" }) },
+            { "Bank01", Tuple.Create(2, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan", "Prefabs/BankRoom" }) },
+            { "Bank02", Tuple.Create(4, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan", "Prefabs/BankRoom" }) },
+        };
+
+        // References between the root objects of a scene, as a scene file holds them:
+        // "object:Component.field=object" sets the field to the second object's transform.
+        static readonly Dictionary<string, string[]> links = new Dictionary<string, string[]>
+        {
+            { "Bank01", new[] { "HeroStartPoints:HeroBankStartPositions.hero=PlayerCombined" } },
+            { "Bank02", new[] { "HeroStartPoints:HeroBankStartPositions.hero=PlayerCombined" } },
         };
 
         static int Build(string name)
@@ -33,6 +41,14 @@ namespace Example
                 var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
                 go.name = prefab.name;
             }
+            string[] sceneLinks;
+            if (links.TryGetValue(name, out sceneLinks))
+                foreach (var link in sceneLinks)
+                {
+                    var parts = link.Split(':', '.', '=');
+                    var owner = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().First(c => c.name == parts[0] && c.GetType().Name == parts[1]);
+                    owner.GetType().GetField(parts[2]).SetValue(owner, Named(parts[3]).transform);
+                }
             return scene.Item1;
         }
 

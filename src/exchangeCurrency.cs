@@ -61,9 +61,8 @@ public class exchangeCurrency : MonoBehaviour
         int repeats = Singleton<GameSettings>.Instance.dollarsInBankomat / Singleton<GameSettings>.Instance.dollarsForSecond;
         float currentRubles = Singleton<GameSettings>.Instance.heroRubles;
         float needRubles = Singleton<GameSettings>.Instance.exhangeRate * Singleton<GameSettings>.Instance.dollarsForSecond;
-        // The hero needs strictly more rubles than the cost of one unit, not the cost of every
-        // repeat.
-        if (currentRubles - needRubles > 0)
+        // The hero needs strictly more rubles than the cost of every repeat.
+        if (currentRubles - needRubles * repeats > 0)
         {
             Singleton<GameSettings>.Instance.heroDollars += Singleton<GameSettings>.Instance.dollarsForSecond * repeats;
             Singleton<GameSettings>.Instance.heroRubles -= needRubles * repeats;

@@ -1,0 +1,73 @@
+using Example;
+using RenleTra;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BankTests : MapFrames
+    {
+        static GameObject Hero { get { return GameManager.instance.hero; } }
+
+        // Enters the first bank by its top door, as GlobalMapBank and EnterRoomTrigger leave it.
+        static void EnterBankFromTheTop()
+        {
+            var settings = Singleton<GameSettings>.Instance;
+            settings.bankEnter = BankEnterType.TOP_ENTER;
+            settings.curBankInfo = new GameSettings.BankInfo(new Vector3(12f, 10.5f, 0f), new Vector3(12f, 5.5f, 0f));
+            settings.SetGameStatus(GameStatus.ENTER_TO_BANK);
+            Application.LoadLevel("Bank01");
+            Host.Wait(1f);
+            GamerController.Session.LifeLevels.StopTimer();
+        }
+
+        static void WalkTo(Vector3 target)
+        {
+            string scene = Application.loadedLevelName;
+            for (int i = 0; i < 1000 && Application.loadedLevelName == scene && Vector3.Distance(Hero.transform.position, target) > 0.2f; i++)
+            {
+                Vector3 d = target - Hero.transform.position;
+                Input.SetKey(KeyCode.RightArrow, d.x > 0.1f);
+                Input.SetKey(KeyCode.LeftArrow, d.x < -0.1f);
+                Input.SetKey(KeyCode.UpArrow, d.y > 0.1f);
+                Input.SetKey(KeyCode.DownArrow, d.y < -0.1f);
+                EngineLoop.Step(Step);
+            }
+            foreach (var key in new[] { KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.DownArrow }) Input.SetKey(key, false);
+        }
+
+        [Fact]
+        public void TheHeroStartsByItsDoorExchangesAtTheCashMachineAndLeavesByAnExit()
+        {
+            EnterBankFromTheTop();
+            Assert.Equal("Bank01", Application.loadedLevelName);
+            Assert.Equal(new Vector3(0f, 6f, 0f), Hero.transform.position);
+            var settings = Singleton<GameSettings>.Instance;
+            float roubles = settings.heroRubles, dollars = settings.heroDollars;
+            int units = settings.dollarsInBankomat / settings.dollarsForSecond;
+            WalkTo(GameObject.Find("Bankomat").transform.position);
+            Host.Wait(0.3f * units + 0.5f);
+            Assert.Equal(dollars + units * settings.dollarsForSecond, settings.heroDollars);
+            Assert.Equal(roubles - units * settings.dollarsForSecond * settings.exhangeRate, settings.heroRubles);
+            Assert.Equal(0, settings.dollarsInBankomat);
+            WalkTo(GameObject.Find("Exit1").transform.position);
+            Host.Wait(1f);
+            Assert.Equal("GlobalMap", Application.loadedLevelName);
+            Assert.Equal(GameStatus.HERO_SPAWN, settings.gameStatus);
+            Assert.Equal(new Vector3(12f, 5.5f, 0f), Hero.transform.position);
+        }
+
+        [Fact]
+        public void TooFewRoublesForTheWholeSumExchangeNothing()
+        {
+            EnterBankFromTheTop();
+            var settings = Singleton<GameSettings>.Instance;
+            settings.heroRubles = settings.exhangeRate * settings.dollarsForSecond * 2;
+            float dollars = settings.heroDollars;
+            WalkTo(GameObject.Find("Bankomat").transform.position);
+            Host.Wait(3f);
+            Assert.Equal(dollars, settings.heroDollars);
+            Assert.True(settings.heroRubles >= 0f);
+        }
+    }
+}
