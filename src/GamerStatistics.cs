@@ -23,15 +23,14 @@ public class GamerStatistics {
     }
 
     public void AddDeadEnemy(BaseEnemy be) {
-        // The checks are not exclusive: a type that derives from more than one of these classes
-        // counts in each.
-        if (be is Enemy)
-            AddDead(KillsType.ENEMY);
+        // Each kill counts once, under its most derived kind.
         if (be is EnemyCar)
             AddDead(KillsType.ENEMYCAR);
-        if (be is BankMiniBoss)
+        else if (be is Enemy)
+            AddDead(KillsType.ENEMY);
+        else if (be is BankMiniBoss)
             AddDead(KillsType.ENEMYMIDBOSS);
-        if (be is Boss)
+        else if (be is Boss)
             AddDead(KillsType.BOSS);
     }
 

@@ -20,9 +20,8 @@ namespace RenleTra
             base.makeDamage(damage, who, sourceImpulse, impulse);
             if (IsEnemyDead())
             {
-                // The game is paused before the death rewards and the event are sent.
+                // The game is paused before the event is sent; base.makeDamage gave the rewards.
                 Singleton<GameSettings>.Instance.SetPause(true);
-                OnDead();
                 GameEvents.PublishOnMinibossDeaded();
             }
         }

@@ -69,5 +69,28 @@ namespace Game.Tests
             Assert.Equal(dollars, settings.heroDollars);
             Assert.True(settings.heroRubles >= 0f);
         }
+    
+        [Fact]
+        public void TheMiniBossFightsWithItsBarAndItsDeathCountsOnceAndDropsTheWeapon()
+        {
+            EnterBankFromTheTop();
+            var boss = Object.FindObjectOfType<BankMiniBoss>();
+            var bar = GameManager.instance.FindHudSlider("MiniBossHealthBar");
+            Host.Wait(3f);
+            Assert.True(bar.gameObject.activeSelf);
+            Assert.Equal(boss.health.BaseValue, bar.maxValue);
+            var hp = GamerController.Session.AttributeByType(ERPGAttributeType.HP);
+            Assert.True(hp.CurValue < hp.BaseValue);
+            int exp = GamerController.Session.Exp;
+            bool announced = false;
+            GameEvents.onMiniBossDeaded = () => announced = true;
+            boss.makeDamage(boss.health.CurValue, Hero, Hero.transform.position);
+            Host.Wait(Step);
+            Assert.True(announced);
+            Assert.Equal(1, GamerController.Statistics.GetTotalKills());
+            Assert.Equal(exp + boss.expReward, GamerController.Session.Exp);
+            Assert.NotNull(GameObject.FindGameObjectWithTag("UniqueDrop"));
+            Assert.False(bar.gameObject.activeSelf);
+        }
     }
 }
