@@ -92,5 +92,29 @@ namespace Game.Tests
             Assert.NotNull(GameObject.FindGameObjectWithTag("UniqueDrop"));
             Assert.False(bar.gameObject.activeSelf);
         }
+    
+        [Fact]
+        public void ABombBlowsAfterItsPhasesAndHurtsTheHeroNearIt()
+        {
+            EnterBankFromTheTop();
+            var hp = GamerController.Session.AttributeByType(ERPGAttributeType.HP);
+            Object.FindObjectOfType<BankMiniBoss>().gameObject.SetActive(false);
+            Host.Wait(1.1f);
+            hp.HealFull();
+            var go = new GameObject("Bomb");
+            go.SetActive(false);
+            go.transform.position = Hero.transform.position + new Vector3(1f, 0f, 0f);
+            go.AddComponent<SpriteRenderer>();
+            var bomb = go.AddComponent<Bomb>();
+            bomb.phases = new System.Collections.Generic.List<Sprite> { Resources.Load<Sprite>("Sprites/Bomb1"), Resources.Load<Sprite>("Sprites/Bomb2") };
+            bomb.splashDamage = 15f;
+            bomb.deadBodyPrefab = Resources.Load<GameObject>("Prefabs/Enemies/EnemyDeadBody");
+            go.SetActive(true);
+            Host.Wait(1.5f);
+            Assert.Equal("Bomb2", go.GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Equal(hp.BaseValue, hp.CurValue);
+            Host.Wait(1f);
+            Assert.Equal(hp.BaseValue - 15f, hp.CurValue);
+        }
     }
 }
