@@ -92,5 +92,19 @@ namespace Game.Tests
             Host.Execute("click Revive");
             Assert.Equal(0f, settings.heroDollars);
         }
+    
+        [Fact]
+        public void TheHealthBarTintsWithTheHpLeft()
+        {
+            var bar = new GameObject("HealthBar").AddComponent<HeroHealthBar>();
+            bar.foregroundRenderer = bar.gameObject.AddComponent<SpriteRenderer>();
+            Host.Wait(Step);
+            Assert.Equal(bar.minHealthColor.b, bar.foregroundRenderer.color.b, 3);
+            Health.makeDamage(75f);
+            Host.Wait(Step);
+            var tint = Color.Lerp(bar.maxHealthColor, bar.minHealthColor, 0.25f);
+            Assert.Equal(tint.r, bar.foregroundRenderer.color.r, 3);
+            Assert.Equal(tint.b, bar.foregroundRenderer.color.b, 3);
+        }
     }
 }
