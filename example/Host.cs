@@ -17,7 +17,7 @@ namespace Example
         static readonly Dictionary<string, Tuple<int, string[]>> scenes = new Dictionary<string, Tuple<int, string[]>>
         {
             { "StartScene", Tuple.Create(0, new[] { "Prefabs/StartMenu" }) },
-            { "GlobalMap", Tuple.Create(1, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/MapStarter", "Prefabs/PlayerCombined", "Prefabs/HeroStartPositions", "Prefabs/Grid", "Prefabs/GlobalMapBanks", "Prefabs/ParkedCars", "Prefabs/Pickups", "Prefabs/SlowZone", "Prefabs/TrashMan", "Prefabs/Walls", "Prefabs/Roads", "Prefabs/WeaponPickup" }) },
+            { "GlobalMap", Tuple.Create(1, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/MapStarter", "Prefabs/PlayerCombined", "Prefabs/HeroStartPositions", "Prefabs/Grid", "Prefabs/GlobalMapBanks", "Prefabs/ParkedCars", "Prefabs/Pickups", "Prefabs/SlowZone", "Prefabs/TrashMan", "Prefabs/Walls", "Prefabs/Roads", "Prefabs/WeaponPickup", "Prefabs/Police" }) },
             { "Bank01", Tuple.Create(2, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan", "Prefabs/BankRoom" }) },
             { "Bank02", Tuple.Create(4, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan", "Prefabs/BankRoom" }) },
         };

@@ -181,8 +181,8 @@ namespace RenleTra
 		void SpawnEnemies(PatrolEnemyInfo info, PatrolRoute route)
 		{
 			// Enemies go on consecutive points starting at a random one. Spawns past the last
-			// point are skipped. With 5 points, start 3 and 4 enemies, only 2 spawn, at points 3
-			// and 4.
+			// point, or closer than minSpawnDist to the hero, are skipped. With 5 points, start 3
+			// and 4 enemies, at most 2 spawn, at points 3 and 4.
 			int rnd = UnityEngine.Random.Range(0, route.patrolPoints.Count); 
 			
 			Transform pos = route.patrolPoints[rnd];
@@ -196,6 +196,9 @@ namespace RenleTra
 
 				rnd++;
 				
+				if (Vector3.Distance(pos.position, GameManager.instance.hero.transform.position) < Singleton<GameSettings>.Instance.GlobalParams.minSpawnDist)
+					continue;
+
 				GameObject go = (GameObject)Object.Instantiate (v.enemyPrefab,pos.position,Quaternion.identity);
 				
 				PatrolCar pc = go.GetComponent<PatrolCar>();
