@@ -20,6 +20,8 @@ namespace Example
             { "GlobalMap", Tuple.Create(1, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/MapStarter", "Prefabs/PlayerCombined", "Prefabs/HeroStartPositions", "Prefabs/Grid", "Prefabs/GlobalMapBanks", "Prefabs/ParkedCars", "Prefabs/Pickups", "Prefabs/SlowZone", "Prefabs/TrashMan", "Prefabs/Walls", "Prefabs/Roads", "Prefabs/WeaponPickup", "Prefabs/Police" }) },
             { "Bank01", Tuple.Create(2, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan", "Prefabs/BankRoom" }) },
             { "Bank02", Tuple.Create(4, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan", "Prefabs/BankRoom" }) },
+            { "BossLair", Tuple.Create(3, new[] { "Prefabs/MainCamera", "Prefabs/GameManager", "Prefabs/PlayerCombined", "Prefabs/Grid", "Prefabs/TrashMan", "Prefabs/BossRoom" }) },
+            { "EndGame", Tuple.Create(5, new[] { "Prefabs/EndComics" }) },
         };
 
         // References between the root objects of a scene, as a scene file holds them:
@@ -28,6 +30,7 @@ namespace Example
         {
             { "Bank01", new[] { "HeroStartPoints:HeroBankStartPositions.hero=PlayerCombined" } },
             { "Bank02", new[] { "HeroStartPoints:HeroBankStartPositions.hero=PlayerCombined" } },
+            { "BossLair", new[] { "Boss:TurnToTarget.target=PlayerCombined" } },
         };
 
         static int Build(string name)

@@ -37,6 +37,8 @@ namespace RenleTra
 		{
 			instance = this;
 			Inited = false;
+			// Enemies placed in the scene take the hero in their Awake.
+			hero = GameObject.Find(Singleton<GameSettings>.Instance.heroObjName);
 		}
 
 		IEnumerator Start()
@@ -52,7 +54,6 @@ namespace RenleTra
 			easylifeLevels = (LifeLevels)Instantiate(globalMap ? _params.GlobalMapEasyPrefab : _params.BankEasyPrefab);
 			hardlifeLevels = (LifeLevels)Instantiate(globalMap ? _params.GlobalMapHardPrefab : _params.BankHardPrefab);
 			GamerController.Session.SetCurrentGO((GameObject)Instantiate(_params.heroDataPrefab));
-			hero = GameObject.Find(settings.heroObjName);
 
 			hud.InitDebugPanel(_params.showDebugPanel);
 			if (_params.showDebugPanel)
@@ -253,12 +254,12 @@ namespace RenleTra
 		}
 
 		/// <summary>
-		/// At the end of the game the boss level follows.
+		/// At the end of the game the boss level follows, and after it the end scene.
 		/// </summary>
 		public void CheckEndGame()
 		{
 			if (IsEndGame())
-				StartCoroutine(LoadLevel(_params.bossLevelName));
+				StartCoroutine(LoadLevel(Application.loadedLevelName == _params.bossLevelName ? _params.endGameName : _params.bossLevelName));
 		}
 	}
 }

@@ -140,9 +140,13 @@ namespace UnityEngine
             return true;
         }
 
+        // While a scene is built its objects wait, as Unity's do, so that every Awake sees them all.
+        static List<Component> deferred;
+
         // Awake and OnEnable of one component that has just joined an active object.
         internal static void Activate(Component c)
         {
+            if (deferred != null) { deferred.Add(c); return; }
             var b = c as Behaviour;
             if (b != null && !b.awoken)
             {
@@ -267,7 +271,11 @@ namespace UnityEngine
             destroys.RemoveAll(d => d.Key.destroyed);
             invokes.RemoveAll(i => i.Item1.destroyed);
             Application.loadedLevelName = name;
+            deferred = new List<Component>();
             int index = Application.SceneLoader == null ? -1 : Application.SceneLoader(name);
+            var built = deferred;
+            deferred = null;
+            foreach (var c in built) if (!c.destroyed && c.gameObject.activeInHierarchy) Activate(c);
             if (index < 0) { Debug.LogError("Level '" + name + "' couldn't be loaded"); return; }
             Application.loadedLevel = index;
             foreach (var mb in behaviours.ToArray())
