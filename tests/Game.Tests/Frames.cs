@@ -15,6 +15,7 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".json"));
             EngineLoop.Reset();
+            UnityEngine.Random.InitState(20261214);
             // A new game as a new process has it: a fresh session, nothing loaded yet.
             GamerController.Session = new GamerSession();
             GamerController.Statistics.Reset();
