@@ -21,21 +21,6 @@ namespace Game.Tests
             GamerController.Session.LifeLevels.StopTimer();
         }
 
-        static void WalkTo(Vector3 target)
-        {
-            string scene = Application.loadedLevelName;
-            for (int i = 0; i < 1000 && Application.loadedLevelName == scene && Vector3.Distance(Hero.transform.position, target) > 0.2f; i++)
-            {
-                Vector3 d = target - Hero.transform.position;
-                Input.SetKey(KeyCode.RightArrow, d.x > 0.1f);
-                Input.SetKey(KeyCode.LeftArrow, d.x < -0.1f);
-                Input.SetKey(KeyCode.UpArrow, d.y > 0.1f);
-                Input.SetKey(KeyCode.DownArrow, d.y < -0.1f);
-                EngineLoop.Step(Step);
-            }
-            foreach (var key in new[] { KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.DownArrow }) Input.SetKey(key, false);
-        }
-
         [Fact]
         public void TheHeroStartsByItsDoorExchangesAtTheCashMachineAndLeavesByAnExit()
         {

@@ -10,24 +10,6 @@ namespace Game.Tests
     {
         static GameObject Hero { get { return GameManager.instance.hero; } }
 
-        // Walks the hero with the arrow keys until it stands on target or the scene changes.
-        static void WalkTo(Vector3 target)
-        {
-            string scene = Application.loadedLevelName;
-            for (int i = 0; i < 2000 && Application.loadedLevelName == scene; i++)
-            {
-                Vector3 d = target - Hero.transform.position;
-                if (d.magnitude < 0.2f) break;
-                Input.SetKey(KeyCode.RightArrow, d.x > 0.1f);
-                Input.SetKey(KeyCode.LeftArrow, d.x < -0.1f);
-                Input.SetKey(KeyCode.UpArrow, d.y > 0.1f);
-                Input.SetKey(KeyCode.DownArrow, d.y < -0.1f);
-                EngineLoop.Step(Step);
-            }
-            foreach (var key in new[] { KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.DownArrow }) Input.SetKey(key, false);
-            Host.Wait(1f);
-        }
-
         static GlobalMapBank[] Banks() { return Object.FindObjectsOfType<GlobalMapBank>(); }
 
         [Fact]
@@ -41,6 +23,7 @@ namespace Game.Tests
             var exits = doors.ToDictionary(d => d.bankEnter, d => d.exitPoint.position);
             var door = doors.OrderBy(d => Vector2.Distance(d.transform.position, Hero.transform.position)).First();
             WalkTo(door.transform.position);
+            Host.Wait(1f);
             Assert.Equal(bank.SceneName, Application.loadedLevelName);
             var settings = Singleton<GameSettings>.Instance;
             Assert.Equal(exits[settings.bankEnter], settings.GlobalMapSpawnPosition);
@@ -55,6 +38,7 @@ namespace Game.Tests
             var door = bank.transform.Find("horiz_body/enter1");
             WalkTo(door.position + new Vector3(0f, -2f, 0f));
             WalkTo(door.position);
+            Host.Wait(1f);
             Assert.Equal("GlobalMap", Application.loadedLevelName);
         }
 
