@@ -104,19 +104,15 @@ namespace RenleTra
 		}
 
 		/// <summary>
-		/// Sets the bar to CurValue of BaseValue and puts it on screen height world units above the
-		/// actor, as CommonFuncs.SetActorHPBarValues does. A missing or hidden bar is left alone.
+		/// Sets the bar to CurValue of BaseValue, height world units above the actor. A missing or
+		/// hidden bar is left alone.
 		/// </summary>
 		public void UpdateBar(Vector3 actorPos, float height)
 		{
 			if (valueBar == null || !valueBar.gameObject.activeSelf) {
 				return;
 			}
-			if (valueBar.maxValue != Mathf.RoundToInt(BaseValue)) {
-				valueBar.maxValue = BaseValue;
-			}
-			valueBar.value = curValue;
-			valueBar.transform.position = Camera.main.WorldToScreenPoint(actorPos + new Vector3(0f, height, 0f));
+			CommonFuncs.SetActorHPBarValues(valueBar, actorPos, curValue, BaseValue, height);
 		}
 	}
 }
