@@ -30,7 +30,6 @@ namespace Example
         {
             { "Bank01", new[] { "HeroStartPoints:HeroBankStartPositions.hero=PlayerCombined" } },
             { "Bank02", new[] { "HeroStartPoints:HeroBankStartPositions.hero=PlayerCombined" } },
-            { "BossLair", new[] { "Boss:TurnToTarget.target=PlayerCombined" } },
         };
 
         static int Build(string name)

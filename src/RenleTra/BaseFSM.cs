@@ -46,6 +46,7 @@ namespace RenleTra
 			current = state;
 			if (state == null)
 				return;
+			Debug.Log(name + " enters " + state.name);
 			state.gameObject.SetActive(true);
 			state.StateEnter();
 		}

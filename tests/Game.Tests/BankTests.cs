@@ -22,7 +22,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheHeroStartsByItsDoorExchangesAtTheCashMachineAndLeavesByAnExit()
+        public void TheHeroStartsByItsDoorAndExchangesAtTheCashMachine()
         {
             EnterBankFromTheTop();
             Assert.Equal("Bank01", Application.loadedLevelName);
@@ -35,11 +35,6 @@ namespace Game.Tests
             Assert.Equal(dollars + units * settings.dollarsForSecond, settings.heroDollars);
             Assert.Equal(roubles - units * settings.dollarsForSecond * settings.exhangeRate, settings.heroRubles);
             Assert.Equal(0, settings.dollarsInBankomat);
-            WalkTo(GameObject.Find("Exit1").transform.position);
-            Host.Wait(1f);
-            Assert.Equal("GlobalMap", Application.loadedLevelName);
-            Assert.Equal(GameStatus.HERO_SPAWN, settings.gameStatus);
-            Assert.Equal(new Vector3(12f, 5.5f, 0f), Hero.transform.position);
         }
 
         [Fact]

@@ -24,10 +24,15 @@ namespace Game.Tests
             var hp = GamerController.Session.AttributeByType(ERPGAttributeType.HP);
             Host.Wait(3f);
             Assert.True(hp.CurValue < hp.BaseValue);
+            var bar = GameManager.instance.FindHudSlider("MiniBossHealthBar");
             boss.makeDamage(50f, GameManager.instance.hero, Vector3.zero);
-            Assert.Equal(boss.baseHealth - 50f, boss.health.CurValue);
-            GameManager.instance.CheckEndGame();
-            Host.Wait(1f);
+            Host.Wait(Step);
+            Assert.Equal(boss.baseHealth - 50f, bar.value);
+            // The boss's death leads through the talents to the end scene.
+            boss.makeDamage(boss.health.CurValue, GameManager.instance.hero, Vector3.zero);
+            Host.Wait(3f);
+            Host.Execute("click Confirm");
+            Host.Wait(1.5f);
             Assert.Equal("EndGame", Application.loadedLevelName);
             Assert.True(GameObject.Find("Driving").audio.isPlaying);
             var first = GameObject.Find("Panel1").GetComponent<SpriteRenderer>();
@@ -37,6 +42,26 @@ namespace Game.Tests
             Assert.Equal(1f, last.color.a);
             Host.Wait(7.5f);
             Assert.Equal("StartScene", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void AHardcoreWinIsCongratulatedBeforeTheEndScene()
+        {
+            var settings = Singleton<GameSettings>.Instance;
+            GamerController.Session.SetDifficulty(GameSettings.EGameDifficulty.HARDCORE);
+            settings.heroDollars = settings.victoryDollars;
+            Application.LoadLevel("BossLair");
+            Host.Wait(1f);
+            var boss = Object.FindObjectOfType<Boss>();
+            boss.makeDamage(boss.health.CurValue, GameManager.instance.hero, Vector3.zero);
+            Host.Wait(3f);
+            Host.Execute("click Confirm");
+            Host.Wait(1.5f);
+            Assert.Equal("BossLair", Application.loadedLevelName);
+            Assert.Equal(settings.local.hardcoreCongratultations, GameObject.Find("SalutsPopup/Text").GetComponent<UnityEngine.UI.Text>().text);
+            Host.Execute("click SalutsContinue");
+            Host.Wait(1f);
+            Assert.Equal("EndGame", Application.loadedLevelName);
         }
 
         [Fact]

@@ -22,6 +22,13 @@ namespace Game.Tests
             Screen.SetResolution(800, 600, false);
             RenleTra.SavesManager.SoftReset();
             RenleTra.StageManager.Reset();
+            // The car hint is shown once a process; the tutorial test asks for it again.
+            ShowCarHint(false);
+        }
+
+        protected static void ShowCarHint(bool show)
+        {
+            typeof(RenleTra.TutorState01).GetField("first", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, show);
         }
 
         public void Dispose() { EngineLoop.Reset(); }
