@@ -97,6 +97,7 @@ namespace Example
                 case "mouse": Input.mousePosition = new Vector3(Number(arg), Number(words[2]), 0f); break;
                 case "aim": Input.mousePosition = Camera.main.WorldToScreenPoint(Named(rest).transform.position); break;
                 case "click": Click(rest); break;
+                case "hover": foreach (var handler in Named(rest).transform.GetComponentsInChildren<MonoBehaviour>().OfType<UnityEngine.EventSystems.IPointerEnterHandler>()) handler.OnPointerEnter(new UnityEngine.EventSystems.PointerEventData()); break;
                 case "wait": Wait(Number(arg)); break;
                 case "scene": Console.WriteLine("scene: " + Application.loadedLevelName); break;
                 case "where": Where(rest); break;
@@ -131,7 +132,7 @@ namespace Example
         {
             foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>()) Console.WriteLine("text " + text.name + ": " + text.text);
             foreach (var slider in UnityEngine.Object.FindObjectsOfType<Slider>()) Console.WriteLine("bar " + slider.name + ": " + slider.value + "/" + slider.maxValue);
-            foreach (var button in UnityEngine.Object.FindObjectsOfType<Button>()) Console.WriteLine("button " + button.name);
+            foreach (var button in UnityEngine.Object.FindObjectsOfType<Button>()) Console.WriteLine("button " + button.name + (button.interactable ? "" : " (closed)"));
         }
 
         static void Sound()

@@ -71,9 +71,9 @@ namespace RenleTra
 		public string[] w_names = new string[20];
 
 		[Multiline ()]
-		public string st_btn_tooltip = "INFO\n\n" +
-		"<color=grey>Anarchy level</color>\t <color=green>{0}</color>\n" +
-		"<color=grey>Weapon </color>\t <color=green>{1}</color>";
+		public string st_btn_tooltip = "INFO {0}\n\n" +
+		"<color=grey>Anarchy level</color>\t <color=green>{1}</color>\n" +
+		"<color=grey>Weapon </color>\t <color=green>{2}</color>";
                 [Multiline ()]
                 public string hardcoreCongratultations =
                 "<size=24>Congratulations!</size>\nHey, you beat the hardcore mode! You are awesome gamer! I hope you really enjoyed this little adventure. See you in our next game!";

@@ -72,5 +72,20 @@ namespace Game.Tests
             Assert.Equal(new Vector3(3f, 4f, 0f), Hero.transform.position);
             Assert.True(published);
         }
+
+        [Fact]
+        public void TheStagePanelOpensTheSavedStagesAndOneMoreAndShowsATooltip()
+        {
+            var settings = Singleton<GameSettings>.Instance;
+            settings.finishedBankCount = 2;
+            SavesManager.Save(GamerController.Session);
+            Host.Execute("press Cancel");
+            var open = Enumerable.Range(1, 8).Select(i => GameObject.Find("Stage" + i).GetComponent<UnityEngine.UI.Button>().interactable).ToArray();
+            Assert.Equal(new[] { true, true, true, false, false, false, false, false }, open);
+            Host.Execute("hover Stage2");
+            var stage = settings.GlobalParams.stagesData.stages[1];
+            Assert.Equal(string.Format(settings.local.st_btn_tooltip, 2, stage.anarchyLevel + 1, settings.local.w_names[stage.weaponIndex]),
+                GameObject.Find("MsgPanel/Text").GetComponent<UnityEngine.UI.Text>().text);
+        }
     }
 }
