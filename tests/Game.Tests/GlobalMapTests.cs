@@ -80,8 +80,8 @@ namespace Game.Tests
             settings.finishedBankCount = 2;
             SavesManager.Save(GamerController.Session);
             Host.Execute("press Cancel");
-            var open = Enumerable.Range(1, 8).Select(i => GameObject.Find("Stage" + i).GetComponent<UnityEngine.UI.Button>().interactable).ToArray();
-            Assert.Equal(new[] { true, true, true, false, false, false, false, false }, open);
+            var open = Enumerable.Range(1, 15).Select(i => GameObject.Find("Stage" + i).GetComponent<UnityEngine.UI.Button>().interactable).ToArray();
+            Assert.Equal(new[] { true, true, true }.Concat(Enumerable.Repeat(false, 12)), open);
             Host.Execute("hover Stage2");
             var stage = settings.GlobalParams.stagesData.stages[1];
             Assert.Equal(string.Format(settings.local.st_btn_tooltip, 2, stage.anarchyLevel + 1, settings.local.w_names[stage.weaponIndex]),
