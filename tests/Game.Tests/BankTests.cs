@@ -7,8 +7,6 @@ namespace Game.Tests
 {
     public class BankTests : MapFrames
     {
-        static GameObject Hero { get { return GameManager.instance.hero; } }
-
         // Enters the first bank by its top door, as GlobalMapBank and EnterRoomTrigger leave it.
         static void EnterBankFromTheTop()
         {

@@ -7,8 +7,6 @@ namespace Game.Tests
 {
     public class CameraTests : Frames
     {
-        static GameObject Hero { get { return GameManager.instance.hero; } }
-
         static void StartBesideACar()
         {
             Host.Boot();

@@ -9,7 +9,6 @@ namespace Game.Tests
     public class EnemyTests : Frames
     {
         static EnemyGenerator Generator { get { return GameManager.instance.enemyGenerator; } }
-        static GameObject Hero { get { return GameManager.instance.hero; } }
         static HeroController Controller { get { return Hero.GetComponent<HeroController>(); } }
 
         // Starts in the global map at the first start point, beside the first parked car.

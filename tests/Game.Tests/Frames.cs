@@ -33,6 +33,8 @@ namespace Game.Tests
 
         public void Dispose() { EngineLoop.Reset(); }
 
+        protected static GameObject Hero { get { return RenleTra.GameManager.instance.hero; } }
+
         protected static void Run(float seconds)
         {
             for (float t = 0; t < seconds - 1e-4f; t += Step) EngineLoop.Step(Step);

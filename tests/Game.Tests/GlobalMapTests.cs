@@ -8,8 +8,6 @@ namespace Game.Tests
 {
     public class GlobalMapTests : MapFrames
     {
-        static GameObject Hero { get { return GameManager.instance.hero; } }
-
         static GlobalMapBank[] Banks() { return Object.FindObjectsOfType<GlobalMapBank>(); }
 
         [Fact]

@@ -9,7 +9,6 @@ namespace Game.Tests
 {
     public class HeroTests : Frames
     {
-        static GameObject Hero { get { return GameManager.instance.hero; } }
         static HeroController Controller { get { return Hero.GetComponent<HeroController>(); } }
 
         // Starts in the global map at the first start point, beside the first parked car.

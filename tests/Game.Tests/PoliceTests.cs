@@ -17,7 +17,6 @@ namespace Game.Tests
             GamerController.Session.LifeLevels.StopTimer();
         }
 
-        static GameObject Hero { get { return GameManager.instance.hero; } }
         static PatrolRoute Route(int id) { return Object.FindObjectsOfType<PatrolRoute>().Single(r => r.routeId == id); }
         static PatrolCar[] Cars(int id) { return Object.FindObjectsOfType<PatrolCar>().Where(c => c.patrolRoute.routeId == id).ToArray(); }
 

@@ -8,14 +8,7 @@ namespace Game.Tests
 {
     public class TutorialTests : MapFrames
     {
-        static GameObject Hero { get { return GameManager.instance.hero; } }
-
         static bool Current(string state) { return GameObject.Find(state) != null; }
-
-        static void WalkToTag(string tag)
-        {
-            WalkTo(GameObject.FindGameObjectWithTag(tag).transform.position);
-        }
 
         [Fact]
         public void AFirstGameLeadsFromACarIntoABankPastTheMiniBossAndOut()
@@ -56,7 +49,7 @@ namespace Game.Tests
             Host.Execute("click Confirm");
             Host.Wait(1f);
             Assert.True(Current("TutorState03a"));
-            WalkToTag("UniqueDrop");
+            WalkTo(GameObject.FindGameObjectWithTag("UniqueDrop").transform.position);
             Host.Wait(0.1f);
             WalkTo(GameObject.Find("Exit1").transform.position);
             Host.Wait(1f);

@@ -10,7 +10,6 @@ namespace Game.Tests
 {
     public class WeaponTests : Frames
     {
-        static GameObject Hero { get { return GameManager.instance.hero; } }
         static Weapon HeroWeapon { get { return GameManager.instance.GetHeroWeapon(); } }
 
         // Starts in the global map at the first start point, three steps left of the weapon pickup,
