@@ -38,6 +38,12 @@ public class StartGame : MonoBehaviour
 
     public void Begin()
     {
+        // A new game: the last one's session, kills, saved-progress load, stage and money go.
+        GamerController.Session.ResetSession();
+        GamerController.Statistics.Reset();
+        SavesManager.SoftReset();
+        StageManager.Reset();
+        Singleton<GameSettings>.Instance.Reset();
         SelectPower();
     }
 

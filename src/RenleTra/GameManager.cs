@@ -65,6 +65,7 @@ namespace RenleTra
 					|| settings.heroResurrectionType == GameSettings.HeroResurrectionType.NOT_ERASE_MONEY_AT_EASY && !GamerController.Session.IsNormalDifficulty())
 					settings.heroDollars = 0;
 				GetHeroHealth().Revive();
+				GetHeroController().HeroSprite.SetActive(true);
 			};
 			hud.OnRestart = () => {
 				GetHeroAttribute(ERPGAttributeType.HP).HealFull();
@@ -87,7 +88,10 @@ namespace RenleTra
 			session.LifeLevels.LoadData(stage, session.IsSessionStarted);
 			StageManager.LoadStageData(stage);
 			if (!session.IsSessionStarted)
+			{
+				GetHeroAttribute(ERPGAttributeType.HP).HealFull();
 				session.StartSession();
+			}
 			yield return null;
 			Inited = true;
 			DebugLog("GameManager inited in " + Application.loadedLevelName);
@@ -188,16 +192,16 @@ namespace RenleTra
 		}
 
 		/// <summary>
-		/// Keeps the life levels' progress, shows the loading image and loads the level.
+		/// Keeps the life levels' progress, lifts the pause, shows the loading image and loads the level.
 		/// </summary>
 		public IEnumerator LoadLevel(string levelName)
 		{
 			Inited = false;
 			GamerController.Session.LifeLevels.SaveData();
+			SetPause(false);
 			if (_params.loadingImagePrefab != null)
 				Instantiate(_params.loadingImagePrefab);
 			yield return new WaitForSeconds(_params.startScenefadeInTime);
-			Time.timeScale = 1f;
 			Application.LoadLevel(levelName);
 		}
 

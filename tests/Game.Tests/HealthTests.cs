@@ -37,6 +37,7 @@ namespace Game.Tests
             Assert.False(Health.IsDead);
             Assert.False(Shown("DiePanel"));
             Assert.Equal(Hp.BaseValue, Hp.CurValue);
+            Assert.NotNull(GameObject.Find("Hero"));
             Host.Wait(1.1f);
             Health.makeDamage(1000f);
             Host.Wait(6f);

@@ -54,6 +54,46 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheNextGameAfterAnExitStartsAfreshUnderEitherPower()
+        {
+            SaveLevel(3, 620);
+            Host.Boot();
+            var settings = Singleton<GameSettings>.Instance;
+            foreach (var power in new[] { "Power01", "Power02", "Power01" })
+            {
+                Host.Execute("click Begin");
+                Host.Execute("click " + power);
+                Host.Execute("press Space");
+                Host.Wait(1f);
+                var hp = GamerController.Session.AttributeByType(ERPGAttributeType.HP);
+                Assert.Equal(power == "Power01" ? 3 : 0, GamerController.Session.Level);
+                Assert.Equal(hp.BaseValue, hp.CurValue);
+                Assert.Equal(0f, settings.heroDollars);
+                settings.heroDollars = 2000f;
+                if (power == "Power01")
+                {
+                    GameManager.instance.GetHeroHealth().makeDamage(1000f);
+                    Host.Wait(6f);
+                    Host.Execute("click DieExit");
+                }
+                else
+                {
+                    // The pause panel's Restart reloads the level, its Exit leaves for the menu.
+                    hp.ApplyDamage(50f);
+                    Host.Execute("press Cancel");
+                    Host.Execute("click Restart");
+                    Host.Wait(1f);
+                    Assert.Equal(hp.BaseValue, hp.CurValue);
+                    Assert.False(settings.IsPause);
+                    Host.Execute("press Cancel");
+                    Host.Execute("click Exit");
+                }
+                Host.Wait(1f);
+                Assert.Equal("StartScene", Application.loadedLevelName);
+            }
+        }
+
+        [Fact]
         public void SkipKeysDoNothingBeforeAPowerIsChosenAndExitQuits()
         {
             Host.Boot();
