@@ -202,6 +202,8 @@ namespace RenleTra
 				GameObject go = (GameObject)Object.Instantiate (v.enemyPrefab,pos.position,Quaternion.identity);
 				
 				PatrolCar pc = go.GetComponent<PatrolCar>();
+				// As every spawner does, so that an Enemy starts at its full health.
+				pc.GetComponent<BaseEnemy>().initPosition(new float[] { pos.position.x, pos.position.y });
 
 				pc.Init(route);
 				

@@ -68,6 +68,26 @@ namespace Game.Tests
             Assert.Single(Cars(1));
         }
 
+        // On route 1's road past its first point, the hero shoots its patrol car, which comes at
+        // its full health, as it drives to and from him; its death leaves a wreck and counts as a
+        // kill, and once the hero has gone the next check sends a new one.
+        [Fact]
+        public void AShotPatrolCarDiesToAWreckAndAKillAndTheRouterSendsANewOne()
+        {
+            Host.Wait(5f);
+            var car = Cars(1).Single().GetComponent<EnemyCar>();
+            car.name = "Patrol";
+            Assert.Equal(car.health, (float)typeof(Enemy).GetField("_health", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(car));
+            Hero.transform.position = new Vector3(-46f, -10f, 0f);
+            for (int i = 0; i < 200 && car != null; i++) Host.Execute(i % 2 == 0 ? "aim Patrol" : "hold Fire1 0.1");
+            Assert.True(car == null);
+            Assert.NotNull(GameObject.Find("CarEnemyWreck(Clone)"));
+            Assert.Equal(1, GamerController.Statistics.GetTotalKills());
+            Hero.transform.position = new Vector3(6f, -3f, 0f);
+            Host.Wait(5.1f);
+            Assert.Single(Cars(1));
+        }
+
         // With the hero amid route 2's points, within minSpawnDist of each, the route gets no
         // patrol; once the hero has left, the next check spawns one.
         [Fact]
