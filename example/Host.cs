@@ -113,6 +113,7 @@ namespace Example
         {
             var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name || b.onClick.Any(c => c.method == name));
             if (button == null) { Console.WriteLine("no button " + name); return; }
+            if (!button.interactable) { Console.WriteLine("button " + name + " is closed"); return; }
             foreach (var call in button.onClick)
             {
                 int number;

@@ -318,6 +318,18 @@ public class GameSettings : Singleton<GameSettings>
 		currentStageId = value;
 	}
 
+	/// <summary>
+	/// The stage panel's choice: the pause is lifted and the global map loads again on that stage.
+	/// </summary>
+	public void SelectStage(int value)
+	{
+		SetCurrentStageId(value);
+		RenleTra.StageManager.Reset();
+		SetPause(false);
+		Time.timeScale = 1f;
+		StartCoroutine(ShortcutLevel(GlobalParams.globalMapName, true));
+	}
+
 	public void PopupDebugMsg(string msg)
 	{
 		StartCoroutine(RenleTra.GameManager.instance.hud.PopupColorMsg(msg, 2.0f, debugMsgBackColor));

@@ -31,6 +31,14 @@ namespace RenleTra
 		{
 		}
 
+		/// <summary>
+		/// The button's click, which Unity sends only while the stage is open.
+		/// </summary>
+		public void SelectStage()
+		{
+			Singleton<GameSettings>.Instance.SelectStage(id);
+		}
+
 		public void OnPointerEnter(PointerEventData data)
 		{
 			if (GameManager.instance.showDebugLogs)

@@ -72,7 +72,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStagePanelOpensTheSavedStagesAndOneMoreAndShowsATooltip()
+        public void TheStagePanelOpensTheSavedStagesAndOneMoreShowsATooltipAndTakesTheHeroToTheChosenOne()
         {
             var settings = Singleton<GameSettings>.Instance;
             settings.finishedBankCount = 2;
@@ -84,6 +84,19 @@ namespace Game.Tests
             var stage = settings.GlobalParams.stagesData.stages[1];
             Assert.Equal(string.Format(settings.local.st_btn_tooltip, 2, stage.anarchyLevel + 1, settings.local.w_names[stage.weaponIndex]),
                 GameObject.Find("MsgPanel/Text").GetComponent<UnityEngine.UI.Text>().text);
+            var manager = GameManager.instance;
+            Host.Execute("click Stage4");
+            Host.Wait(2f);
+            Assert.Same(manager, GameManager.instance);
+            Host.Execute("click Stage3");
+            Host.Wait(2f);
+            Assert.NotSame(manager, GameManager.instance);
+            Assert.False(settings.IsPause);
+            stage = settings.GlobalParams.stagesData.stages[2];
+            Assert.Equal(2, settings.currentStageId);
+            Assert.Equal(stage.weaponIndex, GameManager.instance.heroWeaponUpgradeManager.currentIndex);
+            Assert.Equal(stage.anarchyLevel, GamerController.Session.LifeLevels.GetCurrentLevelData().level);
+            Assert.Equal(stage.minibossCount, settings.finishedBankCount);
         }
     }
 }
