@@ -14,10 +14,11 @@ namespace Game.Tests
 
         // Starts in the global map at the first start point, three steps left of the weapon pickup,
         // once the first weapon is in hand (an upgrade holds off the next one for 2 s); the
-        // generator spawns no enemies of its own.
-        static void Start()
+        // generator spawns no enemies of its own. The last stage is that of a run's last bank.
+        static void Start(bool lastStage = false)
         {
             Host.Boot();
+            if (lastStage) GameSettings.Instance.SetCurrentStageId(GameSettings.Instance.GlobalParams.stagesData.stages.Count - 1);
             Resources.Load<GameObject>("Prefabs/HeroStartPositions").GetComponent<HeroStartPositions>().debugIndex = 0;
             foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 3" }) Host.Execute(command);
             GamerController.Session.LifeLevels.StopTimer();
@@ -78,6 +79,23 @@ namespace Game.Tests
             Assert.Equal("Shotgun", HeroWeapon.CurrentWeapon.w_name);
             Assert.Equal(1, GameSettings.Instance.currentWeaponIndex);
             Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Shotgun");
+        }
+
+        // The last stage starts with the weapon that its banks gave; the pickup takes the bank
+        // drop's way and gives the sequence's last weapon, named in w_names, with its popup.
+        [Fact]
+        public void AtTheLastStageTheDropGivesTheLastWeaponWithItsPopup()
+        {
+            Start(true);
+            var sequence = GameManager.instance.heroWeaponUpgradeManager.upgradeSequence;
+            int stage = GameSettings.Instance.currentStageId;
+            Assert.Equal(sequence[stage].w_name, HeroWeapon.CurrentWeapon.w_name);
+            Host.Execute("hold D 0.7");
+            Host.Execute("wait 0.5");
+            Assert.Equal(sequence.Count - 1, GameSettings.Instance.currentWeaponIndex);
+            Assert.Equal(stage + 1, GameSettings.Instance.currentWeaponIndex);
+            Assert.Equal(GameSettings.Instance.local.w_names[stage + 1], HeroWeapon.CurrentWeapon.w_name);
+            Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == HeroWeapon.CurrentWeapon.w_name);
         }
 
         // Each burst takes three rounds of eight: the clip goes below zero and must still reload.
