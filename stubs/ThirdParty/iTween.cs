@@ -1,6 +1,7 @@
 // Stand-in for the iTween tweening library (not available here): only the members the game calls.
 // MoveTo and LookTo each add an iTween component to the target that runs the tween in Update and
-// removes itself when done; a new tween of the same kind replaces the running one.
+// removes itself when done; a new tween of the same kind replaces the running one. As in iTween,
+// a move takes its start position (and, by speed, its time) on its first frame, not at the call.
 using System.Collections;
 using UnityEngine;
 
@@ -55,9 +56,7 @@ public class iTween : MonoBehaviour
             return;
         }
         Vector3 to = pos is Transform ? ((Transform)pos).position : pos is Vector2 ? (Vector3)(Vector2)pos : (Vector3)pos;
-        Vector3 from = target.transform.position;
         float speed = Number(args["speed"], 0f);
-        float duration = speed > 0f ? Vector3.Distance(from, to) / speed : Number(args["time"], 1f);
         EaseType ease = Ease(args["easetype"]);
 
         iTween running = Running(target, Kind.Move);
@@ -67,10 +66,9 @@ public class iTween : MonoBehaviour
 
         var tween = target.AddComponent<iTween>();
         tween.kind = Kind.Move;
-        tween.fromPosition = from;
         tween.toPosition = to;
         tween.speed = speed;
-        tween.duration = duration;
+        tween.duration = Number(args["time"], 1f);
         tween.ease = ease;
     }
 
@@ -134,6 +132,12 @@ public class iTween : MonoBehaviour
             default:
                 return t;
         }
+    }
+
+    void Start()
+    {
+        fromPosition = transform.position;
+        if (speed > 0f) duration = Vector3.Distance(fromPosition, toPosition) / speed;
     }
 
     float TargetAngle()

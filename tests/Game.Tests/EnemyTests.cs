@@ -119,7 +119,8 @@ namespace Game.Tests
                 Assert.True(Mathf.Abs(e.transform.position.x - Hero.transform.position.x) < Generator.enemyDespawnHorDist);
         }
 
-        // Cars spawn on roads within the car distances of the hero, farther out than those on foot.
+        // Cars spawn on roads within the car distances of the hero, farther out than those on foot,
+        // and drive off from there.
         [Fact]
         public void EnemyCarsSpawnAtTheCarDistances()
         {
@@ -142,6 +143,9 @@ namespace Game.Tests
                 var d = car.transform.position - Hero.transform.position;
                 float r = Mathf.Sqrt(d.x * d.x + d.y / coef * (d.y / coef));
                 Assert.InRange(r, Generator.enemyCarSpawnHorDistMin - 1f, Generator.enemyCarSpawnHorDistMax + 1f);
+                var at = car.transform.position;
+                Host.Wait(0.1f);
+                Assert.True(Vector3.Distance(at, car.transform.position) < 0.5f);
                 Generator.releaseEnemy(car, car.transform.position);
             }
         }
