@@ -12,10 +12,10 @@ namespace Game.Tests
         static HeroController Controller { get { return Hero.GetComponent<HeroController>(); } }
 
         // Starts in the global map at the first start point, beside the first parked car.
-        static void StartBesideACar(HeroController.CarMotorType motor = HeroController.CarMotorType.VERSION_6)
+        static void StartBesideACar(HeroController.CarMotorType? motor = null)
         {
             Host.Boot();
-            Resources.Load<GameObject>("Prefabs/PlayerCombined").GetComponent<HeroController>().carMotorType = motor;
+            if (motor != null) Resources.Load<GameObject>("Prefabs/PlayerCombined").GetComponent<HeroController>().carMotorType = motor.Value;
             Resources.Load<GameObject>("Prefabs/HeroStartPositions").GetComponent<HeroStartPositions>().debugIndex = 0;
             foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 2" }) Host.Execute(command);
         }
@@ -40,7 +40,8 @@ namespace Game.Tests
             Host.Execute("press Space");
             Assert.True(Controller.IsInCar);
             Assert.Null(GameObject.Find("ParkedCar1"));
-            Assert.True(Walked("W", 2f) > 3f * walked);
+            Assert.True(Walked("W", 3f) > 3f * walked);
+            Assert.Contains(Object.FindObjectsOfType<GameObject>(), g => g.name == "Tire(Clone)");
             Host.Wait(3f);
             Host.Execute("press Space");
             Assert.False(Controller.IsInCar);
