@@ -1,3 +1,4 @@
+using Example;
 using RenleTra;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,6 +45,17 @@ namespace Game.Tests
             Assert.False(AudioListener.pause);
             Assert.Equal(1f, AudioListener.volume);
             Assert.All(buttons, b => Assert.Equal("SoundOn", b.GetComponent<Image>().sprite.name));
+        }
+
+        [Fact]
+        public void ALevelUpPlaysItsSound()
+        {
+            Host.Boot();
+            foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 1" }) Host.Execute(command);
+            var session = GamerController.Session;
+            session.RewardExp(session.ExpTable.GetExpByLevel(1));
+            Assert.Equal(1, session.Level);
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "LevelUp");
         }
     }
 }
