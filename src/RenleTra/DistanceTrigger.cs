@@ -76,6 +76,7 @@ public class DistanceTrigger : MonoBehaviour {
 					Transform go = folder.GetChild(i);
 					if(InKeyWords(go.name) && this.collider2D.OverlapPoint (go.position)){
 						go.parent = area.transform;
+						i--;
 						count++;
 					}
 					if(time>0.2f){

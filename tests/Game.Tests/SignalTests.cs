@@ -226,8 +226,8 @@ namespace Game.Tests
             GameManager.instance = manager.AddComponent<GameManager>();
             GameManager.instance.hero = hero;
             var folder = new GameObject("Houses").transform;
-            foreach (var x in new[] { 0f, 1f, 30f })
-                foreach (var name in new[] { "House", "Tree" })
+            foreach (var name in new[] { "House", "Tree" })
+                foreach (var x in new[] { 0f, 1f, 30f })
                 {
                     var child = new GameObject(name + x).transform;
                     child.position = new Vector3(x, 0, 0);
