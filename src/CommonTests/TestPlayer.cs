@@ -7,9 +7,9 @@ namespace CommonTests {
 	    
 	    void FixedUpdate () {
 	        Vector3 mouse2World = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-	        // Looking from the cursor toward the hero, with forward as the up hint, turns the
-	        // hero's up axis toward the cursor; only the z angle is kept below.
-	        Quaternion rotation = Quaternion.LookRotation(transform.position - mouse2World, Vector3.forward);
+	        // Forward stays along z and the up hint points at the cursor, so the hero's up axis
+	        // turns toward the cursor; only the z angle is kept below.
+	        Quaternion rotation = Quaternion.LookRotation(Vector3.forward, mouse2World - transform.position);
 	        transform.rotation = rotation;
 	        transform.eulerAngles = new Vector3(0 ,0, transform.eulerAngles.z);
 	 

@@ -150,9 +150,17 @@ namespace Game.Tests
             var pan = new GameObject("Pan").AddComponent<TestCamersControl>();
             pan.MainCamera = camera.transform;
             pan.speedX = 2f;
+            pan.speedY = 0f;
             var player = new GameObject("Player");
             var body = player.AddComponent<Rigidbody2D>();
             player.AddComponent<TestPlayer>().speed = 10f;
+            for (int k = 0; k < 8; k++)
+            {
+                var dir = Quaternion.Euler(0, 0, 45f * k) * Vector3.up;
+                Input.mousePosition = camera.WorldToScreenPoint(3f * dir);
+                Run(Step);
+                Assert.True(Vector3.Angle(player.transform.up, dir) < 1f);
+            }
             Input.mousePosition = camera.WorldToScreenPoint(new Vector3(3, 0, 0));
             Hold("W", 0.5f);
             Assert.InRange(player.transform.eulerAngles.z, 269f, 271f);
