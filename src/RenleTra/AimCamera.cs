@@ -33,9 +33,11 @@ namespace RenleTra
 		private void MoveToDir(Vector3 dir)
 		{
 			Vector3 newPos = _tr.position;
+			dir.z = 0;
 			Vector3 newDir = dir.normalized;
 			
-			// The camera moves at a constant moveSpeed units per second, whatever the distance.
+			// Without the z gap, the camera moves at a constant moveSpeed units per second in x/y,
+			// whatever the distance.
 			newPos += newDir * moveSpeed * Time.deltaTime;
 			newPos.z =  _tr.position.z;
 			

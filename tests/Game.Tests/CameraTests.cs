@@ -83,7 +83,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(hero.x, hero.y, -10f), aim.transform.position);
             Input.mousePosition = Camera.main.WorldToScreenPoint(hero + new Vector3(5f, 0f, 0f));
             Host.Wait(0.25f);
-            Assert.True(aim.transform.position.x > hero.x + 0.2f);
+            Assert.InRange(aim.transform.position.x - hero.x, 0.9f, 1.1f);
             var visible = Camera.main.OrthographicBounds();
             Assert.Equal(2f * Camera.main.orthographicSize, visible.size.y);
             Assert.Equal(visible.size.y * Screen.width / Screen.height, visible.size.x, 3);
