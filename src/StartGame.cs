@@ -38,12 +38,14 @@ public class StartGame : MonoBehaviour
 
     public void Begin()
     {
-        // A new game: the last one's session, kills, saved-progress load, stage and money go.
+        // A new game: the last one's session, kills, saved-progress load, stage and money go;
+        // it starts at the first stage, and the stage panel offers the saved ones.
         GamerController.Session.ResetSession();
         GamerController.Statistics.Reset();
         SavesManager.SoftReset();
         StageManager.Reset();
         Singleton<GameSettings>.Instance.Reset();
+        Singleton<GameSettings>.Instance.SetCurrentStageId(0);
         SelectPower();
     }
 

@@ -69,7 +69,9 @@ namespace Game.Tests
                 Assert.Equal(power == "Power01" ? 3 : 0, GamerController.Session.Level);
                 Assert.Equal(hp.BaseValue, hp.CurValue);
                 Assert.Equal(0f, settings.heroDollars);
+                Assert.Equal(0, settings.currentStageId);
                 settings.heroDollars = 2000f;
+                settings.SetCurrentStageId(2);
                 if (power == "Power01")
                 {
                     GameManager.instance.GetHeroHealth().makeDamage(1000f);

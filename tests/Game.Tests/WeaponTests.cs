@@ -18,9 +18,10 @@ namespace Game.Tests
         static void Start(bool lastStage = false)
         {
             Host.Boot();
-            if (lastStage) GameSettings.Instance.SetCurrentStageId(GameSettings.Instance.GlobalParams.stagesData.stages.Count - 1);
             Resources.Load<GameObject>("Prefabs/HeroStartPositions").GetComponent<HeroStartPositions>().debugIndex = 0;
-            foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 3" }) Host.Execute(command);
+            Host.Execute("click Begin");
+            if (lastStage) GameSettings.Instance.SetCurrentStageId(GameSettings.Instance.GlobalParams.stagesData.stages.Count - 1);
+            foreach (var command in new[] { "click Power01", "press Space", "wait 3" }) Host.Execute(command);
             GamerController.Session.LifeLevels.StopTimer();
         }
 
