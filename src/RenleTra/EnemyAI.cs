@@ -31,7 +31,7 @@ namespace RenleTra
 				IEnumerator EnterFSM () {
 
 						// When enterState is already set, this returns at once, so a second call
-						// does nothing.
+						// while a state runs does nothing.
 						if(enterState)
 								yield break;
 
@@ -61,6 +61,7 @@ namespace RenleTra
 						case EnemyStates.MOVE_TO_POINT:
 								break;
 						}
+						enterState = false;
 				}
 
 				IEnumerator Idle()
@@ -108,6 +109,9 @@ namespace RenleTra
 
 				IEnumerator FSM () {
 			
+						// Each enable enters next_state afresh.
+						enterState = false;
+						exitState = true;
 						while (true)
 						{
 								if(exitState)

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Example;
 using RenleTra;
 using UnityEngine;
@@ -193,6 +194,30 @@ namespace Game.Tests
             Place("CarEnemy", Hero.transform.position + new Vector3(4f, 0f, 0f)).attackRange = 0f;
             Host.Wait(4f);
             Assert.True(hp.CurValue <= before - GameSettings.Instance.GlobalParams.enemyCarDamage);
+        }
+
+        // EnemyAI on its own: each state clears exitState as it starts and sets it as it ends, so
+        // the FSM enters one state after another, and again once the object is enabled anew.
+        [Fact]
+        public void EnemyAIEntersStateAfterState()
+        {
+            var ai = new GameObject("AI").AddComponent<EnemyAI>();
+            var exit = typeof(EnemyAI).GetField("exitState", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int pass = 0; pass < 2; pass++)
+            {
+                int entered = 0;
+                bool last = (bool)exit.GetValue(ai);
+                for (int i = 0; i < 20; i++)
+                {
+                    EngineLoop.Step(Step);
+                    bool now = (bool)exit.GetValue(ai);
+                    if (last && !now) entered++;
+                    last = now;
+                }
+                Assert.True(entered >= 3);
+                ai.gameObject.SetActive(false);
+                ai.gameObject.SetActive(true);
+            }
         }
 
         [Fact]
