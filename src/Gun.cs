@@ -40,7 +40,7 @@ public abstract class Gun {
 			};
 			rechargeWeaponTimer.Tick += (a)=>
 			{
-				currentBulletCount ++;
+				currentBulletCount = Mathf.Min(currentBulletCount + 1, ammoCount);
 			};
 
 			// The reload at init fills the magazine from its current count.

@@ -141,5 +141,31 @@ namespace Game.Tests
             Assert.True(empty > 0 && reloaded > empty);
             Assert.Equal(0, shots.Skip(empty + 1).Take(reloaded - empty).Sum());
         }
+
+        // The older Gun (a new game's Begin sets the newer weapons, so the older ones are set
+        // after it): an enemy back from the pool reloads from the rounds it had left, and its clip
+        // never holds more than its size.
+        [Fact]
+        public void TheOlderGunOfAReusedEnemyReloadsUpToItsClipOnly()
+        {
+            Host.Boot();
+            Host.Execute("click Begin");
+            GameSettings.Instance.useNewWeaponHUD = false;
+            foreach (var command in new[] { "click Power01", "press Space", "wait 1" }) Host.Execute(command);
+            GamerController.Session.LifeLevels.StopTimer();
+            var enemy = PlaceEnemy(Hero.transform.position + new Vector3(0f, -3f, 0f));
+            int ammo = WeaponManager.getAmmoCount(WeaponManager.WeaponType.MP4);
+            for (int i = 0; i < 500 && !(enemy.gun != null && enemy.gun.CurrentBulletCount > 0 && enemy.gun.CurrentBulletCount < ammo); i++) Host.Wait(Host.Step);
+            Assert.InRange(enemy.gun.CurrentBulletCount, 1, ammo - 1);
+            TrashMan.despawn(enemy.gameObject);
+            Assert.Same(enemy.gameObject, TrashMan.spawn("Enemy"));
+            int most = 0;
+            for (int i = 0; i < 50; i++)
+            {
+                Host.Wait(Host.Step);
+                most = Mathf.Max(most, enemy.gun.CurrentBulletCount);
+            }
+            Assert.Equal(ammo, most);
+        }
     }
 }
