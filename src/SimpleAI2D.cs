@@ -157,6 +157,7 @@ public class SimpleAI2D : Pathfinding2D {
 
             if (!CanSearching) {
                 AnimateMove(0);
+                if (smoothMoving) rigidbody2D.velocity = Vector2.zero;
                 return;
             }
 
@@ -222,6 +223,7 @@ public class SimpleAI2D : Pathfinding2D {
 					AddAiLog(curstate.ToString());
 				}
 				AnimateMove(0);
+				if (smoothMoving) rigidbody2D.velocity = Vector2.zero;
 				LookAt(Player.position);
 			}
 		} else {
@@ -286,6 +288,7 @@ public class SimpleAI2D : Pathfinding2D {
 			
 		} else {
 			AnimateMove(0);
+			if (smoothMoving) rigidbody2D.velocity = Vector2.zero;
 		}
 	}
 	

@@ -73,6 +73,31 @@ namespace Game.Tests
             Assert.InRange(Vector3.Distance(enemy.transform.position, Hero.transform.position), stop - 0.5f, stop + 0.2f);
         }
 
+        // With smoothMoving the enemy walks by its rigidbody's velocity: once it stops searching,
+        // or its path runs out between two searches, it stands still instead of drifting on.
+        [Fact]
+        public void ASmoothMovingEnemyStopsWhenItStopsSearching()
+        {
+            Start();
+            GamerController.Session.LifeLevels.StopTimer();
+            var enemy = Place("Enemy", Hero.transform.position + new Vector3(12f, 0f, 0f));
+            var ai = enemy.GetComponent<SimpleAI2D>();
+            ai.smoothMoving = true;
+            Host.Wait(3.5f);
+            Assert.True(enemy.rigidbody2D.velocity.magnitude > 0.5f);
+            ai.DisableSearching();
+            var at = enemy.transform.position;
+            Host.Wait(0.5f);
+            Assert.True(Vector3.Distance(at, enemy.transform.position) < 0.01f);
+            ai.EnableSearching();
+            Host.Wait(1f);
+            Assert.True(enemy.rigidbody2D.velocity.magnitude > 0.5f);
+            ai.searchTimer = 0f;
+            ai.Path.Clear();
+            Host.Wait(Host.Step);
+            Assert.Equal(Vector2.zero, enemy.rigidbody2D.velocity);
+        }
+
         [Fact]
         public void TheAnarchyLevelRisesWithTimeAndCapsTheEnemies()
         {
