@@ -286,7 +286,7 @@ public class Bullet : MonoBehaviour {
     {
 		if (!coll.gameObject.tag.Equals("Player") && !ricochetHero)
 			StartCoroutine(BulletDespawn(true, 0));
-        if (!coll.gameObject.tag.Equals("FireWall"))
+        else if (!coll.gameObject.tag.Equals("FireWall"))
             StartCoroutine(BulletDespawn(true, 0));
         if (!isEnemy && coll.gameObject.tag.Equals("Enemy"))
             EnemyDamage(coll.collider, damage);
