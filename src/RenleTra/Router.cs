@@ -61,6 +61,7 @@ namespace RenleTra
 			if (_curRouteMap == null)
 			{
 				Debug.LogError("Route Map is null");
+				yield break;
 			}
 
 			_canSpawn = true;
@@ -219,6 +220,7 @@ namespace RenleTra
 			if (route == null)
 			{
 				Debug.LogError("route " + map.routeId + " cant find");
+				return;
 			}
 
 
@@ -226,6 +228,7 @@ namespace RenleTra
 			if (info == null)
 			{
 				Debug.LogError("info " + map.routeId + " cant find");
+				return;
 			}
 
 			SpawnEnemies(info, route);
