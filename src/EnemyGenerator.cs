@@ -142,9 +142,8 @@ public class EnemyGenerator : MonoBehaviour {
             return;	
 
         Vector2 pos;
-        // && binds tighter than ||, so a lowercase "car" name takes the road path even when
-        // spawnCarOnRoudsOnly is false.
-        if (spawnCarOnRoudsOnly && name.Contains("Car") || name.Contains("car")) {
+        // Car names ("Car" or "car") take the road path only while spawnCarOnRoudsOnly is set.
+        if (spawnCarOnRoudsOnly && (name.Contains("Car") || name.Contains("car"))) {
             pos = FindCarEnemyPos(10);
             // Vector2.zero is the "not found" marker, so a real spawn point at the origin is
             // treated as a failure.

@@ -29,7 +29,7 @@ namespace CommonTests {
 	            player.transform.position.x - transform.position.x
 	            ) * Mathf.Rad2Deg - 90f;
 	        transform.eulerAngles = new Vector3(0,0, Angle);
-	        rigidbody2D.AddForce(gameObject.transform.up * speed);
+	        rigidbody2D.AddForce(gameObject.transform.up * spd);
 	    }
 	}
 }

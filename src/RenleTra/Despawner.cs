@@ -53,8 +53,9 @@ namespace RenleTra
 				}
 
 				/// <summary>
-				/// go must carry its own SpriteRenderer. Without one this ends at once and the
-				/// caller goes straight on to despawn.
+				/// Fades go's SpriteRenderer, else the first one among its children, as
+				/// StartDespawner finds it. Without one this ends at once and the caller goes
+				/// straight on to despawn.
 				/// </summary>
 				public IEnumerator FadeOutSpriteRender(GameObject go, float fadeOutTime, bool muteSound)
 				{
@@ -62,6 +63,9 @@ namespace RenleTra
 						float progress = 0.0f;
 
 						var spriteRender = go.GetComponent<SpriteRenderer>();
+						if (spriteRender == null) {
+								spriteRender = go.GetComponentInChildren<SpriteRenderer>();
+						}
 
 						if (spriteRender == null) {
 								yield break;
