@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Example;
 using RenleTra;
 using UnityEngine;
@@ -70,6 +71,31 @@ namespace Game.Tests
             // It stops at its distance instead of walking onto the hero.
             Host.Wait(1f);
             Assert.InRange(Vector3.Distance(enemy.transform.position, Hero.transform.position), stop - 0.5f, stop + 0.2f);
+        }
+
+        // With smoothMoving the enemy walks by its rigidbody's velocity: once it stops searching,
+        // or its path runs out between two searches, it stands still instead of drifting on.
+        [Fact]
+        public void ASmoothMovingEnemyStopsWhenItStopsSearching()
+        {
+            Start();
+            GamerController.Session.LifeLevels.StopTimer();
+            var enemy = Place("Enemy", Hero.transform.position + new Vector3(12f, 0f, 0f));
+            var ai = enemy.GetComponent<SimpleAI2D>();
+            ai.smoothMoving = true;
+            Host.Wait(3.5f);
+            Assert.True(enemy.rigidbody2D.velocity.magnitude > 0.5f);
+            ai.DisableSearching();
+            var at = enemy.transform.position;
+            Host.Wait(0.5f);
+            Assert.True(Vector3.Distance(at, enemy.transform.position) < 0.01f);
+            ai.EnableSearching();
+            Host.Wait(1f);
+            Assert.True(enemy.rigidbody2D.velocity.magnitude > 0.5f);
+            ai.searchTimer = 0f;
+            ai.Path.Clear();
+            Host.Wait(Host.Step);
+            Assert.Equal(Vector2.zero, enemy.rigidbody2D.velocity);
         }
 
         [Fact]
@@ -193,6 +219,30 @@ namespace Game.Tests
             Place("CarEnemy", Hero.transform.position + new Vector3(4f, 0f, 0f)).attackRange = 0f;
             Host.Wait(4f);
             Assert.True(hp.CurValue <= before - GameSettings.Instance.GlobalParams.enemyCarDamage);
+        }
+
+        // EnemyAI on its own: each state clears exitState as it starts and sets it as it ends, so
+        // the FSM enters one state after another, and again once the object is enabled anew.
+        [Fact]
+        public void EnemyAIEntersStateAfterState()
+        {
+            var ai = new GameObject("AI").AddComponent<EnemyAI>();
+            var exit = typeof(EnemyAI).GetField("exitState", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int pass = 0; pass < 2; pass++)
+            {
+                int entered = 0;
+                bool last = (bool)exit.GetValue(ai);
+                for (int i = 0; i < 20; i++)
+                {
+                    EngineLoop.Step(Step);
+                    bool now = (bool)exit.GetValue(ai);
+                    if (last && !now) entered++;
+                    last = now;
+                }
+                Assert.True(entered >= 3);
+                ai.gameObject.SetActive(false);
+                ai.gameObject.SetActive(true);
+            }
         }
 
         [Fact]
