@@ -207,7 +207,8 @@ namespace RenleTra{
 					angle = 360 + angle;
 				}
 				
-				float angleQ = Mathf.Abs (transform.eulerAngles.z - angle);
+				// The shorter way round, so headings either side of 0/360 count as close.
+				float angleQ = Mathf.Abs (Mathf.DeltaAngle (transform.eulerAngles.z, angle));
 				
 				Quaternion lookRotation = Quaternion.AngleAxis(angle, Vector3.forward);
 				transform.rotation 		= Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime * rotateDamping);

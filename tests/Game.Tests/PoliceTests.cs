@@ -152,5 +152,25 @@ namespace Game.Tests
             Assert.Equal(new[] { 0, 1, 2, 1, 0 }, visits);
             Assert.False(crossed);
         }
+
+        // A PatrolCarAI heading a little right of north toward a point due north: heading and
+        // bearing lie either side of 0/360 degrees, and it still drives on at its thrust.
+        [Fact]
+        public void APatrolCarAIHeadingJustRightOfNorthDrivesOnAtItsSpeed()
+        {
+            var route = new GameObject("Route3").AddComponent<PatrolRoute>();
+            var point = new GameObject("Point");
+            point.transform.position = new Vector3(30.5f, 30.5f, 0f);
+            route.patrolPoints.Add(point.transform);
+            var car = new GameObject("PatrolCarAI");
+            car.transform.position = new Vector3(30.5f, 20.5f, 0f);
+            car.transform.rotation = Quaternion.Euler(0f, 0f, -5f);
+            car.AddComponent<Rigidbody2D>().drag = 5f;
+            var ai = car.AddComponent<PatrolCarAI>();
+            ai.Speed = 16f;
+            ai.Init(route);
+            Host.Wait(2f);
+            Assert.True(car.transform.position.y > 23f);
+        }
     }
 }
