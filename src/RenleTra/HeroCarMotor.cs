@@ -260,7 +260,7 @@ namespace RenleTra
                 if (trottle > 0f)
                 {
                     // The caps compare the whole velocity magnitude, and no force is added once it
-                    // reaches them.
+                    // reaches them; the brake is not held back by the reverse cap.
                     if (rigidbody2D.velocity.magnitude < carParams.maxSpeed)
                     {
                         rigidbody2D.AddRelativeForce((Vector2.up * force) * reverseSign);
@@ -268,7 +268,7 @@ namespace RenleTra
                 }
                 else if (trottle < 0f)
                 {
-                    if (rigidbody2D.velocity.magnitude < carParams.maxBackSpeed)
+                    if (_breaking || rigidbody2D.velocity.magnitude < carParams.maxBackSpeed)
                     {
                         rigidbody2D.AddRelativeForce((Vector2.up * force) * reverseSign);
                     }

@@ -67,6 +67,21 @@ namespace Game.Tests
             Assert.Equal(motor == HeroController.CarMotorType.VERSION_2, Object.FindObjectsOfType<GameObject>().Any(g => g.name == "Tire(Clone)"));
         }
 
+        static float Forward() { return Hero.transform.InverseTransformDirection(Hero.rigidbody2D.velocity).y; }
+
+        // Reverse held at a speed above the reverse cap brakes: the car slows faster than its drag alone.
+        [Fact]
+        public void TheThirdMotorBrakesAboveItsReverseSpeed()
+        {
+            StartBesideACar(HeroController.CarMotorType.VERSION_3);
+            Host.Execute("press Space");
+            Walked("W", 2f);
+            float speed = Forward(), drag = Hero.rigidbody2D.drag;
+            Assert.True(speed > Hero.GetComponent<HeroCarMotor>().carParams.maxBackSpeed + 2f);
+            Walked("S", 0.2f);
+            Assert.True(Forward() < speed * Mathf.Pow(1f / (1f + drag * Step), 10) - 0.3f);
+        }
+
         [Fact]
         public void DiagonalWalkingIsNoFasterThanStraight()
         {
