@@ -155,7 +155,7 @@ namespace RenleTra {
 			
 				if(trottle == 0f){
 					_idleMoving = true;
-					velocity += trottle*idleResist;
+					velocity -= idleResist;
 				}else{//торможение
 				
 					// Example: speed 5, throttle -1 and braking 0.3 give 4.7 for this step.

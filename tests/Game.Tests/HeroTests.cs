@@ -82,6 +82,21 @@ namespace Game.Tests
             Assert.True(Forward() < speed * Mathf.Pow(1f / (1f + drag * Step), 10) - 0.3f);
         }
 
+        // With the throttle let go, the fifth and sixth motors' idle resistance slows the car
+        // faster than its drag alone.
+        [Theory]
+        [InlineData(HeroController.CarMotorType.VERSION_5)]
+        [InlineData(HeroController.CarMotorType.VERSION_6)]
+        public void ACoastingCarSlowsFasterThanItsDragAlone(HeroController.CarMotorType motor)
+        {
+            StartBesideACar(motor);
+            Host.Execute("press Space");
+            Walked("W", 2f);
+            float speed = Forward(), drag = Hero.rigidbody2D.drag;
+            Host.Wait(0.2f);
+            Assert.True(Forward() < speed * Mathf.Pow(1f / (1f + drag * Step), 10) - 0.5f);
+        }
+
         [Fact]
         public void DiagonalWalkingIsNoFasterThanStraight()
         {
