@@ -159,8 +159,9 @@ namespace RenleTra {
 		}
 		
 		void FixedUpdate () {
-			// Only self-running cars poll input here; otherwise Run must be called from outside.
-			if(selfRun){
+			// Only self-running cars poll input here, from StartCar until StopCar; otherwise Run
+			// must be called from outside.
+			if(selfRun && _activing){
 				Run();
 			}
 		}

@@ -233,7 +233,8 @@ namespace RenleTra {
 		
 		
 		void FixedUpdate () {
-			if(selfRun){
+			// A self-running car drives from StartCar until StopCar.
+			if(selfRun && _activing){
 				Run();
 			}
 		}

@@ -111,6 +111,35 @@ namespace Game.Tests
             Assert.InRange(Vector3.Distance(spawn, car.transform.position), 7.8f, 8.2f);
         }
 
+        // A self-running car drives on the held keys from StartCar until StopCar: after it neither
+        // the keys nor the engine sound come back until StartCar.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ASelfRunningCarStopsAtStopCarAndDrivesAgainAtStartCar(bool version6)
+        {
+            MainCamera(new Vector3(0, 0, -10));
+            UnityEngine.Object.Instantiate(Singleton<GameSettings>.Instance.GlobalParams.soundManagerPrefab);
+            var car = new GameObject("Car");
+            car.SetActive(false);
+            car.AddComponent<Rigidbody2D>().drag = 2f;
+            dynamic drive = version6 ? (MonoBehaviour)car.AddComponent<CarVersion6>() : car.AddComponent<CarMovement>();
+            drive.selfRun = true;
+            drive.engineSound_Id = 3;
+            drive.l_wheel = new GameObject("L");
+            drive.r_wheel = new GameObject("R");
+            car.SetActive(true);
+            Hold("W", 1f);
+            Assert.True(drive.CurSpeed > 3f);
+            drive.StopCar();
+            Hold("W", 1f);
+            Assert.True(drive.CurSpeed < 1f);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name.StartsWith("Engine"));
+            drive.StartCar();
+            Hold("W", 1f);
+            Assert.True(drive.CurSpeed > 3f);
+        }
+
         [Fact]
         public void AClickSendsGridPlayer2DAlongAPathAroundTheWallButNotOffTheGround()
         {
