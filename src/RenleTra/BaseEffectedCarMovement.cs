@@ -35,8 +35,8 @@ namespace RenleTra {
 		public float steering = 4f;
 	
 		/// <summary>
-		/// This is the forward (local y) part of the body velocity, refreshed in Update. A negative
-		/// value means the car is rolling backwards.
+		/// This is the forward (local y) part of the body velocity, refreshed in Run and Update. A
+		/// negative value means the car is rolling backwards.
 		/// </summary>
 		private float _currentSpeed = 0f;
 		private float _smallSpeed = 0f;
@@ -168,6 +168,8 @@ namespace RenleTra {
 	
 		public override void Run(){
 			base.Run();
+			// The speed is read on each physics step, as several can run in one rendered frame.
+			_currentSpeed = transform.InverseTransformDirection(rigidbody2D.velocity).y;
 			
 			_h_input = Input.GetAxis ("Horizontal"); 
 			_v_input = Input.GetAxis ("Vertical"); 
@@ -186,8 +188,7 @@ namespace RenleTra {
 		}
 		
 		void Update(){
-			// Run reads this from FixedUpdate, so it sees the value from the latest rendered
-			// frame.
+			// Run reads this again on each physics step; here it stays current for the overlay.
 			_currentSpeed = transform.InverseTransformDirection(rigidbody2D.velocity).y;
 		}
 		

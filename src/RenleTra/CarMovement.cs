@@ -255,6 +255,8 @@ namespace RenleTra {
 		}
 		
 		public void Run(){
+			// The speed is read on each physics step, as several can run in one rendered frame.
+			_currentSpeed = transform.InverseTransformDirection(rigidbody2D.velocity).y;
 			// угол поворота 
 			float v_h = Input.GetAxis ("Horizontal"); 
 			// ввод газа/тормоза 
