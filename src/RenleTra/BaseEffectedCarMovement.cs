@@ -99,8 +99,10 @@ namespace RenleTra {
 				ShowBrakingLights(false);
 			}else if(trottle > 0f){
 				ShowForwardLights(true);
+				ShowBrakingLights(false);
 			}else{
 				ShowBrakingLights(true);
+				ShowForwardLights(false);
 			}
 		}
 		
