@@ -27,7 +27,9 @@ public class CarController : MonoBehaviour {
         // Arguments are swapped and y negated, so the angle is measured for a sprite drawn facing
         // down; moving down (0,-1) gives 0 degrees.
         float angle = Mathf.Atan2(rigidbody2D.velocity.x, rigidbody2D.velocity.y * -1) * Mathf.Rad2Deg;
-        transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
+        // At rest the velocity gives no direction, so the last heading stays.
+        if (rigidbody2D.velocity != Vector2.zero)
+            transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
     }
 	// Use this for initialization
 	void Start () {

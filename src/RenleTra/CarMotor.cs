@@ -48,7 +48,9 @@ namespace RenleTra
 			// Heading for a sprite whose front faces -y: moving down gives 0°, moving right gives
 			// 90°.
 			float angleMove = (Mathf.Atan2 (controllerObj.rigidbody2D.velocity.x, controllerObj.rigidbody2D.velocity.y*-1)) * Mathf.Rad2Deg;
-			controllerObj.rotation = Quaternion.Euler(new Vector3(0,0,angleMove));
+			// At rest the velocity gives no direction, so the last heading stays.
+			if (controllerObj.rigidbody2D.velocity != Vector2.zero)
+				controllerObj.rotation = Quaternion.Euler(new Vector3(0,0,angleMove));
 			Vector3 lookDir = Input.mousePosition;
 			Vector3 controllerPos = Camera.main.WorldToScreenPoint (controllerObj.position);
 			lookDir.x = lookDir.x - controllerPos.x;
