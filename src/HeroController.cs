@@ -335,12 +335,16 @@ public class HeroController : MonoBehaviour
             }
 
             HeroCar heroCar = GetComponent<HeroCar>();
-            // The cooldown starts only when a free exit spot was found; otherwise the hero stays
-            // in car sprite state.
+            // The cooldown starts only when a free exit spot was found; otherwise the hero is
+            // put back in the car, as no parked car was left.
             if (heroCar.ExitCar())
             {
                 StartCoroutine(CanEntercolldown());
                 currentSpeed = 0f;
+            }
+            else
+            {
+                EnterCar(true);
             }
         }
     }
