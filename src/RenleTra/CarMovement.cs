@@ -155,7 +155,7 @@ namespace RenleTra {
 			
 				if(trottle == 0f){
 					_idleMoving = true;
-					velocity += trottle*idleResist;
+					velocity -= idleResist;
 				}else{//торможение
 				
 					// Example: speed 5, throttle -1 and braking 0.3 give 4.7 for this step.
@@ -226,14 +226,17 @@ namespace RenleTra {
 				ShowBrakingLights(false);
 			}else if(trottle > 0f){
 				ShowForwardLights(true);
+				ShowBrakingLights(false);
 			}else{
 				ShowBrakingLights(true);
+				ShowForwardLights(false);
 			}
 		}
 		
 		
 		void FixedUpdate () {
-			if(selfRun){
+			// A self-running car drives from StartCar until StopCar.
+			if(selfRun && _activing){
 				Run();
 			}
 		}
@@ -254,6 +257,8 @@ namespace RenleTra {
 		}
 		
 		public void Run(){
+			// The speed is read on each physics step, as several can run in one rendered frame.
+			_currentSpeed = transform.InverseTransformDirection(rigidbody2D.velocity).y;
 			// угол поворота 
 			float v_h = Input.GetAxis ("Horizontal"); 
 			// ввод газа/тормоза 
