@@ -112,14 +112,15 @@ namespace Game.Tests
             Assert.Equal(HeroWeapon.CurrentWeapon.ammoCount, HeroWeapon.currentBulletCount);
         }
 
-        // The older Gun, on its timer: once the clip is empty, the reload fills it before the next
-        // shot.
+        // The older Gun, on its timer (set after Begin, which sets the newer weapons): once the clip
+        // is empty, the reload fills it before the next shot.
         [Fact]
         public void TheOlderGunFiresAgainOnlyWhenItsReloadIsDone()
         {
             Host.Boot();
+            Host.Execute("click Begin");
             GameSettings.Instance.useNewWeaponHUD = false;
-            foreach (var command in new[] { "click Begin", "click Power01", "press Space", "wait 1" }) Host.Execute(command);
+            foreach (var command in new[] { "click Power01", "press Space", "wait 1" }) Host.Execute(command);
             GamerController.Session.LifeLevels.StopTimer();
             var hero = GameManager.instance.GetHeroController();
             int ammo = WeaponManager.getAmmoCount(WeaponManager.WeaponType.PISTOL);
