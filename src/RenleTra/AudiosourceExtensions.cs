@@ -73,13 +73,13 @@ namespace RenleTra
             }
 
             float startingVolume = audioSource.volume;
-            audioSource.mute = true;
+            audioSource.mute = false;
 
             while (audioSource.volume < 1)
             {
-                // Each step is based on the starting volume. From 0.5 with a duration of 2 it adds
-                // 0.25 per second and reaches 1 after 2 s.
-                audioSource.volume += startingVolume / duration * Time.deltaTime;
+                // Each step covers the rest from the starting volume up to 1. From 0.5 with a
+                // duration of 2 it adds 0.25 per second, from 0 it adds 0.5, and reaches 1 after 2 s.
+                audioSource.volume += (1 - startingVolume) / duration * Time.deltaTime;
                 yield return null;
             }
 

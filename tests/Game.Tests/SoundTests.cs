@@ -26,6 +26,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFadeInFromSilenceIsHeardAndReachesFullVolumeInItsTime()
+        {
+            var go = new GameObject("Motor");
+            var motor = go.AddComponent<Motor>();
+            var source = go.AddComponent<AudioSource>();
+            source.volume = 0f;
+            bool done = false;
+            Run(Step);
+            motor.StartCoroutine(source.FadeIn(Resources.Load<AudioClip>("Sounds/Music#30"), 1f, () => done = true));
+            Run(0.5f);
+            Assert.True(source.isPlaying);
+            Assert.False(source.mute);
+            Assert.InRange(source.volume, 0.4f, 0.6f);
+            Run(0.6f);
+            Assert.Equal(1f, source.volume);
+            Assert.True(done);
+        }
+
+        [Fact]
         public void SoundMuteButtonMutesTheListenerAndSwapsEverySprite()
         {
             var buttons = new[] { new GameObject("Mute1"), new GameObject("Mute2") };
