@@ -185,8 +185,6 @@ namespace RenleTra
 						float startTime = Time.time;					            	// Keep track of when we started
 						float progress = 0.0f;
 
-						musicSource.clip = playSound;
-
 						while (progress <= 1.0f)
 						{                            // Loop until we're done.
 								progress = (Time.time - startTime) / fadeOutTime;	// Calculate our progress.
@@ -196,6 +194,8 @@ namespace RenleTra
 								yield return null;									// Tell Unity we want to wait until the next frame.
 						}
 
+						// The clip is replaced only once the fade is done, as replacing it stops the music.
+						musicSource.clip = playSound;
 						// Volume stays at 0 after this. PlayMusic sets musicVolume again before it
 						// plays, so a later START_MUSIC slide is heard.
 						musicSource.volume = 0f;

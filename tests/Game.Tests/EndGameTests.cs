@@ -97,5 +97,24 @@ namespace Game.Tests
             Host.Wait(Step);
             Assert.Equal("StartScene", Application.loadedLevelName);
         }
+
+        [Fact]
+        public void AFadingStopSlideFadesThePlayingMusicBeforeItStops()
+        {
+            var slide = new GameObject("Slide").AddComponent<ComicsSlide>();
+            slide.musicSource = slide.gameObject.AddComponent<AudioSource>();
+            slide.playType = ComicsSlide.PlayType.FADING_STOP_MUSIC;
+            slide.fadingOut = slide.fadingIn = false;
+            var music = Resources.Load<AudioClip>("Sounds/Music#30");
+            slide.PlayMusic(music);
+            Host.Wait(Step);
+            slide.StartCoroutine(slide.Play());
+            Host.Wait(0.5f);
+            Assert.Same(music, slide.musicSource.clip);
+            Assert.InRange(slide.musicSource.volume, 0.3f, 0.7f);
+            Host.Wait(0.6f);
+            Assert.Equal(0f, slide.musicSource.volume);
+            Assert.Null(slide.musicSource.clip);
+        }
     }
 }
