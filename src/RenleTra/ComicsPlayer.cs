@@ -62,8 +62,8 @@ namespace RenleTra
 		private void skip() 
 		{
 			Singleton<GameSettings>.Instance.OnLeaveScene(10);
-			// Skipping always loads "StartScene", whatever startScene holds.
-			Application.LoadLevel("StartScene");
+			// Skipping loads startScene, as finishing the slides does.
+			Application.LoadLevel(startScene);
 		}
     }
 }
