@@ -11,9 +11,10 @@ namespace RenleTra
 
 		public static void DrawLine( Vector2 lineStart, Vector2 lineEnd, Color color, int thickness ){
 			// The cached 1x1 texture is rebuilt only when the colour changes; alternating colours
-			// rebuild it on every call.
+			// rebuild it on every call, so the one it replaces is destroyed.
 			if ( _coloredLineTexture == null || _coloredLineColor != color ){
 				_coloredLineColor = color;
+				if ( _coloredLineTexture != null ) Object.Destroy( _coloredLineTexture );
 				_coloredLineTexture = new Texture2D( 1, 1 );
 				_coloredLineTexture.SetPixel( 0, 0, _coloredLineColor );
 				_coloredLineTexture.wrapMode = TextureWrapMode.Repeat;

@@ -68,6 +68,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LinesOfAlternatingColoursDestroyTheTexturesTheyReplace()
+        {
+            var texture = typeof(GuiHelper).GetField("_coloredLineTexture", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            GuiHelper.DrawLine(Vector2.zero, new Vector2(10f, 0f), Color.red);
+            var red = (Texture2D)texture.GetValue(null);
+            GuiHelper.DrawLine(Vector2.zero, new Vector2(10f, 0f), Color.green);
+            Host.Wait(Step);
+            Assert.True(red == null);
+            Assert.True((Texture2D)texture.GetValue(null) != null);
+        }
+
+        [Fact]
         public void ADuplicateDebugLineIsSkippedAndTheOthersShow()
         {
             var info = new DebugInfo();
