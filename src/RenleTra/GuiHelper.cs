@@ -26,6 +26,8 @@ namespace RenleTra
 
 		public static void DrawLineStretched( Vector2 lineStart, Vector2 lineEnd, Texture2D texture, int thickness){
 			Vector2 v0 = lineEnd - lineStart;
+			// A line of no length draws nothing; its angle (0/0) would be NaN and spoil GUI.matrix.
+			if( v0 == Vector2.zero ) return;
 			
 			// Atan covers only -90..90 degrees, so 180 is added for leftward lines; x=0 gives
 			// ±Infinity and still resolves to ±90.
@@ -49,6 +51,7 @@ namespace RenleTra
 
 		public static void DrawLine( Vector2 lineStart, Vector2 lineEnd, Texture2D texture, int thickness){
 			Vector2 v0 = lineEnd - lineStart;
+			if( v0 == Vector2.zero ) return;
 			
 			float angle = (180 / Mathf.PI) * Mathf.Atan(v0.y / v0.x);
 			if( v0.x < 0 ) angle += 180;
