@@ -111,7 +111,9 @@ namespace RenleTra
 				//CHANGE BTN PARAMS
 				
 				
-				if (index % buttonsInPanel == 0)
+				// A new row starts only when a button is left for it, so a full last row adds no
+				// empty row to the panel's height.
+				if (index % buttonsInPanel == 0 && openI < g_levels.Count - 1)
 				{
 					index = 0;
 					panelIndex++;

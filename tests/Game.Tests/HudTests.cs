@@ -39,6 +39,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStagePanelIsAsHighAsItsThreeFullRowsOfStages()
+        {
+            Host.Execute("press Cancel");
+            var levels = GameObject.Find("StagesPanel").GetComponent<GameLevels>();
+            Assert.Equal(15, levels.g_levels.Count);
+            Assert.Equal(5, levels.buttonsInPanel);
+            Assert.Equal(levels.btnIntervals.y * 3 + levels.panelH * 2, ((RectTransform)levels.transform).sizeDelta.y);
+        }
+
+        [Fact]
         public void AWideScreenGetsTheLongLabels()
         {
             Screen.SetResolution(1024, 768, false);
