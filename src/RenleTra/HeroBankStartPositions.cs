@@ -70,6 +70,7 @@ namespace RenleTra
 			if (heroPoint == null)
 			{
 				Debug.LogError("Position for her is not founded");
+				yield break;
 			}
 
 			// Only x and y come from the point. The hero keeps its own z.
