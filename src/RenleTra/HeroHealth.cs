@@ -355,8 +355,9 @@ namespace RenleTra
 			// If the damageImage's alpha is approximately zero...
 			if(damageImage.gameObject.activeSelf)
 			{
-				// The overlay turns off only when its alpha exactly equals the clear alpha.
-				if(damageImage.color.a == clearColour.a)
+				// The overlay turns off once its alpha approximately equals the clear alpha, as the
+				// fade only nears it.
+				if(Mathf.Approximately(damageImage.color.a, clearColour.a))
 				{
 					// ... disable the damageImage gameobject.
 					damageImage.gameObject.SetActive (false);
