@@ -347,7 +347,7 @@ public class HUD : MonoBehaviour
     /// </summary>
     public void SetEchangeBarValues(Vector3 heroPos, float value, float maxValue)
     {
-        if (exchangeSlider.maxValue != Mathf.RoundToInt(maxValue))
+        if (exchangeSlider.maxValue != maxValue)
             exchangeSlider.maxValue = maxValue;
         exchangeSlider.value = value;
 
