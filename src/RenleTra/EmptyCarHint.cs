@@ -215,6 +215,10 @@ namespace RenleTra
 						if (_detailSearch)
 						{
 							_car = FindDetailNearestEmptyCar();
+							if (_car == null)
+							{
+								ShowHint(false);
+							}
 
 							timeSpace = detailTimeSpace;
 						}
