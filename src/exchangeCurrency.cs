@@ -10,6 +10,7 @@ public class exchangeCurrency : MonoBehaviour
 
     private HeroController hero;
     private bool _near;
+    private int _run;
     /// <summary>
     /// These fields hold a snapshot taken before an exchange starts, so leaving the booth can undo
     /// it.
@@ -95,12 +96,13 @@ public class exchangeCurrency : MonoBehaviour
 
     /// <summary>
     /// Runs one exchange per visit. The _near flag stops a second trigger entry from starting a
-    /// parallel run.
+    /// parallel run, and _run ends a run that a new visit has replaced.
     /// </summary>
     IEnumerator exchangeNew()
     {       
         if (_near) yield break;
         _near = true;
+        int run = ++_run;
 
         changeTextSize(Color.green);
         GameManager.instance.hud.ShowExchangePanel(true);
@@ -121,6 +123,8 @@ public class exchangeCurrency : MonoBehaviour
             GameManager.instance.hud.SetEchangeBarValues(GameManager.instance.hero.transform.position, i + 1, repeats);
             PlaySound(exchangeSound);   
             yield return new WaitForSeconds(0.3f);
+            // A newer run, begun by leaving and entering again within this step, drives the bar now.
+            if (run != _run) yield break;
         }
         yield return new WaitForSeconds(0f);
         GameManager.instance.hud.ShowExchangePanel(false);
