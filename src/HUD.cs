@@ -144,6 +144,7 @@ public class HUD : MonoBehaviour
     }
 
     private bool _colorMsgActive;
+    private int _popups;  // the latest PopupMsg, which alone hides the shared panel
     /// <summary>
     /// Logs when the child is missing but still returns null, so callers that dereference the
     /// result will throw.
@@ -305,9 +306,11 @@ public class HUD : MonoBehaviour
     public IEnumerator PopupMsg(string msg, float delay)
     {
         SetMsgText(msg);
+        int popup = ++_popups;
         msgPanel.gameObject.SetActive(true);
         yield return new WaitForSeconds(delay);
-        msgPanel.gameObject.SetActive(false);
+        if (popup == _popups)
+            msgPanel.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -317,9 +320,11 @@ public class HUD : MonoBehaviour
     {
         SetMsgText(msg);
         msgPanel.gameObject.transform.position = Camera.main.WorldToScreenPoint(pos);
+        int popup = ++_popups;
         msgPanel.gameObject.SetActive(true);
         yield return new WaitForSeconds(delay);
-        msgPanel.gameObject.SetActive(false);
+        if (popup == _popups)
+            msgPanel.gameObject.SetActive(false);
     }
 
     public void ShowHBBar(bool show)

@@ -13,6 +13,7 @@ namespace RenleTra
 		Text msgText;
 		GameObject canvas ;
 		bool _colorMsgActive;
+		int _popups;  // the latest PopupMsg, which alone hides the shared panel
 		
 		Transform FindPanel(string pname)
 		{
@@ -98,18 +99,22 @@ namespace RenleTra
 		public IEnumerator PopupMsg(string msg, float delay)
 		{
 			SetMsgText(msg);
+			int popup = ++_popups;
 			msgPanel.gameObject.SetActive(true);
 			yield return new WaitForSeconds(delay);
-			msgPanel.gameObject.SetActive(false);
+			if (popup == _popups)
+				msgPanel.gameObject.SetActive(false);
 		}
 		public IEnumerator PopupMsg(Vector3 pos, string msg, float delay)
 		{
 			SetMsgText(msg);
 			// pos is a world point converted to screen space for the canvas.
 			msgPanel.gameObject.transform.position = Camera.main.WorldToScreenPoint(pos);
+			int popup = ++_popups;
 			msgPanel.gameObject.SetActive(true);
 			yield return new WaitForSeconds(delay);
-			msgPanel.gameObject.SetActive(false);
+			if (popup == _popups)
+				msgPanel.gameObject.SetActive(false);
 		}
 	}
 }
