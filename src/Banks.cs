@@ -175,10 +175,9 @@ public class Banks : MonoBehaviour
 			{
 				toBankDistText.text = distance.ToString("F0") + " m";
 				
-				// The text sits on the same ray as the arrow, textDist units closer to the camera;
-				// with the defaults 1 - 2 = -1, which places it one unit behind the camera, away
-				// from the bank.
-				Vector3 targetPosition = cam + bankDir.normalized * (ArrowToPlayerDistance - textDist);
+				// The text sits on the same ray as the arrow, textDist units past it toward the bank;
+				// with the defaults 1 + 2 = 3 units from the camera.
+				Vector3 targetPosition = cam + bankDir.normalized * (ArrowToPlayerDistance + textDist);
 				
 				toBankDistText.gameObject.transform.position = Camera.main.WorldToScreenPoint(targetPosition);
 			}
