@@ -39,6 +39,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStagePanelIsAsHighAsItsThreeFullRowsOfStages()
+        {
+            Host.Execute("press Cancel");
+            var levels = GameObject.Find("StagesPanel").GetComponent<GameLevels>();
+            Assert.Equal(15, levels.g_levels.Count);
+            Assert.Equal(5, levels.buttonsInPanel);
+            Assert.Equal(levels.btnIntervals.y * 3 + levels.panelH * 2, ((RectTransform)levels.transform).sizeDelta.y);
+        }
+
+        [Fact]
         public void AWideScreenGetsTheLongLabels()
         {
             Screen.SetResolution(1024, 768, false);
@@ -65,6 +75,18 @@ namespace Game.Tests
             Assert.Equal("over the hero", Text("MsgPanel/Text"));
             Host.Wait(1f);
             Assert.False(Shown("MsgPanel"));
+        }
+
+        [Fact]
+        public void LinesOfAlternatingColoursDestroyTheTexturesTheyReplace()
+        {
+            var texture = typeof(GuiHelper).GetField("_coloredLineTexture", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            GuiHelper.DrawLine(Vector2.zero, new Vector2(10f, 0f), Color.red);
+            var red = (Texture2D)texture.GetValue(null);
+            GuiHelper.DrawLine(Vector2.zero, new Vector2(10f, 0f), Color.green);
+            Host.Wait(Step);
+            Assert.True(red == null);
+            Assert.True((Texture2D)texture.GetValue(null) != null);
         }
 
         [Fact]
