@@ -133,7 +133,7 @@ namespace RenleTra
 
 		void Fire(float angle)
 		{
-			if((int)GamerController.Session.Difficulty == (int)GameSettings.EGameDifficulty.NORMAL)
+			if(GamerController.Session.Difficulty == GameSettings.EGameDifficulty.NORMAL)
 			{
 				_weapon1.Fire(angle, gun1);
 				_weapon2.Fire(angle, gun2);
@@ -147,7 +147,7 @@ namespace RenleTra
 
 		void Equip(AttackTurn at)
 		{
-			if((int)GamerController.Session.Difficulty == (int)GameSettings.EGameDifficulty.NORMAL)
+			if(GamerController.Session.Difficulty == GameSettings.EGameDifficulty.NORMAL)
 			{
 				_weapon1.weaponClass = at.easy_weapon1;
 				_weapon2.weaponClass = at.easy_weapon2;

@@ -91,7 +91,7 @@ namespace RenleTra {
 			steeringGear.OnGUI();
 			
 			GUI.color = new Color(0f, 0f, 0f);	
-			GUILayout.Label("CurrentSpeed \t" + ((float)parameters.curSpeed).ToString("F2"));
+			GUILayout.Label("CurrentSpeed \t" + parameters.curSpeed.ToString("F2"));
 		}
 	}
 }

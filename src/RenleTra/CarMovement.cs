@@ -318,13 +318,13 @@ namespace RenleTra {
 			if(!showDebugInfo) return;
 			
 			GUI.color = new Color(0f, 0f, 0f);	
-			GUILayout.Label("CurrentSpeed \t" + ((float)_currentSpeed).ToString("F2"));
-			GUILayout.Label("VelocityY \t" + ((float)debug_velocity).ToString("F2"));
+			GUILayout.Label("CurrentSpeed \t" + _currentSpeed.ToString("F2"));
+			GUILayout.Label("VelocityY \t" + debug_velocity.ToString("F2"));
 			GUILayout.Label("Braking \t" + _braking.ToString());
 			GUILayout.Label("Reverse \t" + _reverse.ToString());
 			GUILayout.Label("IdleMoving \t" + _idleMoving.ToString());
-			GUILayout.Label("Trottle \t" + ((float)debug_v).ToString("F2"));
-			GUILayout.Label("Angle \t" + ((float)transform.localEulerAngles.z).ToString("F2"));
+			GUILayout.Label("Trottle \t" + debug_v.ToString("F2"));
+			GUILayout.Label("Angle \t" + transform.localEulerAngles.z.ToString("F2"));
 		}
 	}
 }

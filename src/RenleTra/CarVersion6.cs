@@ -128,13 +128,13 @@ namespace RenleTra {
 			base.ShowGUI();
 			
 			GUI.color = new Color(0f, 0f, 0f);	
-			GUILayout.Label("CurrentSpeed \t" + ((float)CurSpeed).ToString("F2"));
+			GUILayout.Label("CurrentSpeed \t" + CurSpeed.ToString("F2"));
 			GUILayout.Label("VelocityY \t" + (rigidbody2D.velocity).ToString());
 			GUILayout.Label("Braking \t" + _braking.ToString());
 			GUILayout.Label("Reverse \t" + _reverse.ToString());
 			GUILayout.Label("IdleMoving \t" + _idleMoving.ToString());
-			GUILayout.Label("Trottle \t" + ((float)V_input).ToString("F2"));
-			GUILayout.Label("Angle \t" + ((float)transform.localEulerAngles.z).ToString("F2"));
+			GUILayout.Label("Trottle \t" + V_input.ToString("F2"));
+			GUILayout.Label("Angle \t" + transform.localEulerAngles.z.ToString("F2"));
 		}
 	}
 }

@@ -155,8 +155,8 @@ namespace RenleTra {
 		
 		public override void OnGUI(){
 			GUI.color = new Color(0f, 0f, 0f);
-			GUILayout.Label("Force \t" + ((float)force.CurValue).ToString("F2"));
-			GUILayout.Label("CurTrottle \t" + ((float)_curTrottle).ToString("F2"));
+			GUILayout.Label("Force \t" + force.CurValue.ToString("F2"));
+			GUILayout.Label("CurTrottle \t" + _curTrottle.ToString("F2"));
 			GUILayout.Label("CurState \t" + _curState.ToString());
 		}
 	}

@@ -75,7 +75,7 @@ namespace RenleTra
 			void CreateSource()
 			{
 				GameObject goSource = new GameObject("AudioSource_" + soundName);
-				source = (AudioSource)goSource.AddComponent<AudioSource>();
+				source = goSource.AddComponent<AudioSource>();
 				source.name = "AudioSource_" + soundName;
 				// Needs SoundManager.instance set, so Init has to run after Awake.
 				source.transform.parent = SoundManager.instance.transform;

@@ -81,7 +81,7 @@ namespace RenleTra {
 		}
 		
 		public override void OnGUI(){
-			GUILayout.Label("AngularVelocity \t" + ((float)_curPars.body.angularVelocity).ToString("F2"));
+			GUILayout.Label("AngularVelocity \t" + _curPars.body.angularVelocity.ToString("F2"));
 		}
 	}
 }
