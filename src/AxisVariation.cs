@@ -18,7 +18,7 @@ public class AxisVariation : MonoBehaviour {
 	public void OnEnable() {
 		
 		// Initialize the clock.
-		runningTime = 3.1415927F / speed;
+		runningTime = Mathf.PI / speed;
 		
 		// Store initial position.
 		startPosition = transform.localPosition;

@@ -202,15 +202,14 @@ public class EnemyGenerator : MonoBehaviour {
         float vMin = hMin * displaySizeCoef;
         float vMax = hMax * displaySizeCoef;
         
-        // The int overload gives whole degrees from 0 to 359, and 0.017453292 turns degrees into
-        // radians.
+        // The int overload gives whole degrees from 0 to 359.
         float angle = Random.Range(0, 360);
 
         float horDist = Random.Range(hMin, hMax);
         float vertDist = Random.Range(vMin, vMax);
         Vector3 targetPos = target.position;
-        float x_offset = vertDist * Mathf.Cos(angle * 0.017453292f);
-        float y_offset = horDist * Mathf.Sin(angle * 0.017453292f);
+        float x_offset = vertDist * Mathf.Cos(angle * Mathf.Deg2Rad);
+        float y_offset = horDist * Mathf.Sin(angle * Mathf.Deg2Rad);
         // The offsets are swapped by name only: the sine term moves X and the cosine term moves Y.
         float newX = targetPos.x + y_offset;
         float newY = targetPos.y + x_offset;

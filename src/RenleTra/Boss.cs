@@ -178,9 +178,8 @@ namespace RenleTra
 			// Both guns share one aim angle, led using weapon 1's bullet speed.
 			Vector2 magicPos = this.MagicPos(_weapon1.weaponClass.speed);
 			Vector3 dir = magicPos - (Vector2)_transform.position;
-			// 57.2957795 is 180/π, turning radians into degrees. 0° points along +x, so dir (0,1)
-			// gives 90.
-			float angle = Mathf.Atan2(dir.y, dir.x) * 57.2957795f;
+			// 0° points along +x, so dir (0,1) gives 90.
+			float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
 			Fire(angle);
 		}
 
