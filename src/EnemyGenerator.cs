@@ -379,8 +379,7 @@ public class EnemyGenerator : MonoBehaviour {
             deadBody.transform.parent = GameManager.instance.enemyCollection.transform;
 
         if (!enemy_is_car) {
-            var xx = deadBody.transform.position - sourceImpulse;
-            Vector2 xy = xx;
+            Vector2 xy = deadBody.transform.position - sourceImpulse;
             // Pooled bodies keep the physics parts added here, so they are added only once.
             if(deadBody.rigidbody2D==null) {
                 deadBody.AddComponent<BoxCollider2D>();

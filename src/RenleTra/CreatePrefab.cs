@@ -37,7 +37,7 @@ namespace RenleTra
 
 		void Creating ()
 		{
-			var tmp = (GameObject)Instantiate (prefab, transform.position, Quaternion.identity);
+			Instantiate (prefab, transform.position, Quaternion.identity);
 		}
 
 		void OnEnable ()

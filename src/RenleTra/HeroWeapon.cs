@@ -39,8 +39,7 @@ namespace RenleTra
 			float shootingDuration = 1/currentWeapon.fireRate;
 			float newBonusDuration = shootingDuration * (Singleton<GameSettings>.Instance.heroWeaponFireRateBonus / 100f);
 			shootingDuration = shootingDuration + newBonusDuration;
-			float fireRate = 1 / shootingDuration;
-			return fireRate;
+			return 1 / shootingDuration;
 		}
 
 		public override void PlayEffect (GameObject goPrefab, Transform gun)

@@ -52,10 +52,8 @@ namespace RenleTra
             carMotor.Init();
             heroMotor.Init();
 
-            GunObject gunObj;
             // A GunObject must exist among the children, because firing uses its transform.
-            gunObj = GetComponentInChildren<GunObject>();
-            gunTransform = gunObj.transform;
+            gunTransform = GetComponentInChildren<GunObject>().transform;
 
             ChangeMotor();
 

@@ -75,8 +75,7 @@ namespace RenleTra {
 				return minTurn;
 			}
 			var x = 1f - speed / (maxSpeed/2f);
-			var res = minTurn + (x * (maxTurn - minTurn));
-			return res;
+			return minTurn + (x * (maxTurn - minTurn));
 			
 		}
 		
