@@ -458,7 +458,7 @@ public class Banks : MonoBehaviour
 		{
 			
 			// Exactly one bank, the one at index, is set active and every other bank inactive.
-			_banksLocations[i].IsActive = !(i!=index);
+			_banksLocations[i].IsActive = i == index;
 		}
 		
 		return _banksLocations[index].transform;
