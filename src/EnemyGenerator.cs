@@ -208,11 +208,10 @@ public class EnemyGenerator : MonoBehaviour {
         float horDist = Random.Range(hMin, hMax);
         float vertDist = Random.Range(vMin, vMax);
         Vector3 targetPos = target.position;
-        float x_offset = vertDist * Mathf.Cos(angle * Mathf.Deg2Rad);
-        float y_offset = horDist * Mathf.Sin(angle * Mathf.Deg2Rad);
-        // The offsets are swapped by name only: the sine term moves X and the cosine term moves Y.
-        float newX = targetPos.x + y_offset;
-        float newY = targetPos.y + x_offset;
+        float y_offset = vertDist * Mathf.Cos(angle * Mathf.Deg2Rad);
+        float x_offset = horDist * Mathf.Sin(angle * Mathf.Deg2Rad);
+        float newX = targetPos.x + x_offset;
+        float newY = targetPos.y + y_offset;
         Vector2 XY = new Vector2(newX, newY);
         XY = Pathfinder2D.Instance.NormalizeXY(XY);
 

@@ -85,12 +85,12 @@ public class exchangeCurrency : MonoBehaviour
                 Singleton<GameSettings>.Instance.dollarsInBankomat -= Singleton<GameSettings>.Instance.dollarsForSecond;
                 PlaySound(exchangeSound);
             }
-            changeTextSize(Color.green);
+            changeTextColor(Color.green);
 
         }
         else
         {
-            changeTextSize(Color.black);
+            changeTextColor(Color.black);
         } 
     }
 
@@ -104,7 +104,7 @@ public class exchangeCurrency : MonoBehaviour
         _near = true;
         int run = ++_run;
 
-        changeTextSize(Color.green);
+        changeTextColor(Color.green);
         GameManager.instance.hud.ShowExchangePanel(true);
 
         int repeats = Singleton<GameSettings>.Instance.dollarsInBankomat / Singleton<GameSettings>.Instance.dollarsForSecond;
@@ -132,7 +132,7 @@ public class exchangeCurrency : MonoBehaviour
         // The money only moves here, after the bar has finished, so leaving early never converts
         // part of the sum.
         ConvertAllSum();
-        changeTextSize(Color.black);
+        changeTextColor(Color.black);
         GameManager.instance.hud.dollarCount.transform.localScale = new Vector3(1f, 1f, 1f);
         GameManager.instance.OnChangeCurrency(0.1f);
         if (OnChangeCurrency != null)
@@ -141,7 +141,7 @@ public class exchangeCurrency : MonoBehaviour
         }
     }
 
-    void changeTextSize(Color col)
+    void changeTextColor(Color col)
     {
         GameManager.instance.hud.dollarCount.color = col;
     }

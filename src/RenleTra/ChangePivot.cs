@@ -10,10 +10,10 @@ namespace RenleTra
 		public Vector3 offset;
 
 		void Awake () {
-			GameObject gumo = new GameObject(gameObject.name);
-			gumo.transform.position = transform.position - offset;
-			gumo.transform.parent = transform.parent;
-			transform.parent =  gumo.transform;
+			GameObject pivot = new GameObject(gameObject.name);
+			pivot.transform.position = transform.position - offset;
+			pivot.transform.parent = transform.parent;
+			transform.parent =  pivot.transform;
 			// Setting local offset keeps the object's world position unchanged.
 			transform.localPosition = offset;
 		}

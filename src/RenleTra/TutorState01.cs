@@ -59,8 +59,8 @@ namespace RenleTra {
 			Vector3 heroPos = hero.transform.position;
 			foreach (EmptyCar car in cars) {
 				if (EmptyCar.IsCheckLevel (car.levelAppearence)) {
-					var heroToPlayerVec = car.transform.position - heroPos;
-					var distanceSqr = heroToPlayerVec.sqrMagnitude;
+					var heroToCarVec = car.transform.position - heroPos;
+					var distanceSqr = heroToCarVec.sqrMagnitude;
 					if (distanceSqr < nearestDistanceSqr) {
 						nearestCar = car.gameObject;
 						nearestDistanceSqr = distanceSqr;
